@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Demo menu. The scene names passed to LoadLevel must be included in the build settings or loading
+/// fails.
+/// </summary>
+public class Entry : MonoBehaviour {
+
+    void OnGUI()
+    {
+        if (GUI.Button(new Rect(150, 100, 500, 100), "AnalyticsEntry"))
+        {
+            Application.LoadLevel("AnalyticsEntry");
+        }
+
+        if (GUI.Button(new Rect(150, 300, 500, 100), "Push"))
+        {
+            Application.LoadLevel("PushDemo");
+        }
+
+        if (GUI.Button(new Rect(150, 500, 500, 100), "Social"))
+        {
+            Application.LoadLevel("SocialDemo");
+        }
+    }
+}
