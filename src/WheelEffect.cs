@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// 车轮效果
+/// </summary>
+public class WheelEffect : MonoBehaviour
+{
+}
