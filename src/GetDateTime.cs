@@ -23,11 +23,14 @@ public class GetDateTime : MonoBehaviour
     /// </summary>
     int[] times = new int[4];
 
+    //时间服务器地址
+    public string url = "http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1";
+
     //获取网络时间，如果发生异常情况，断开网络等，会获取本地时间
     //日  月  年  时
     private IEnumerator GetTime()
     {
-        WWW www = new WWW("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1");
+        WWW www = new WWW(url);
 
         //返回这个内容
         yield return www;

@@ -40,6 +40,9 @@ namespace UnityEngine
             Time.timeScale = 1f; Time.time = 0f; Time.frameCount = 0;
         }
 
+        /// <summary>The live root objects of the loaded scenes, inactive ones too.</summary>
+        public static IEnumerable<GameObject> Roots => objects.Where(o => !o.destroyed && !o.isAsset && o.transform.parent == null).ToList();
+
         public static void AddScene(int index, string name, Action build) => scenes[index] = (name, build);
 
         internal static void RequestLoad(object scene)
@@ -179,7 +182,7 @@ namespace UnityEngine
                 if (!co.owner || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
                 if (Time.frameCount <= co.waitFrame) continue;
                 if (co.waitFor is WaitForSeconds && Time.time + 1e-5f < co.resumeAt) continue;
-                if (co.waitFor is WWW www && !www.isDone) continue;
+                if (co.waitFor is WWW www && !www.WaitFrame()) continue;
                 if (co.waitFor is Coroutine inner && !inner.done) continue;
                 Step(co);
             }

@@ -88,6 +88,8 @@ namespace UnityEngine
             });
         }
         public bool isDone => task.IsCompleted;
+        /// <summary>A frame takes real time while a request is pending: waits up to 20 ms for it.</summary>
+        internal bool WaitFrame() => task.Wait(20);
         public string text => task.IsCompleted ? task.Result : "";
     }
 
