@@ -612,7 +612,7 @@ public class CarData : MonoBehaviour
         {
             getCoin.gameObject.SetActive(true);
             // The popup fades in to dark grey at 0.95 alpha while rising 90 units. OnClickNo
-            // restores alpha 0 but lowers it by 100, not 90.
+            // restores alpha 0 and lowers it by the same 90.
             getCoin.GetComponent<Image>().DOColor(new Color(0.27f, 0.27f, 0.27f, 0.95f), 0.5f);//执行渐变
             getCoin.DOLocalMoveY(getCoin.localPosition.y + 90, 0.5f);
            
@@ -711,7 +711,7 @@ public class CarData : MonoBehaviour
             SeriData.isUse[selectCar.name] = true;
             // maxLockNum is the index of the newest unlocked car, which GetAllLevel checks next
             // time.
-            SeriData.maxLockNum += 1;
+            SeriData.maxLockNum = int.Parse(selectCar.name);
             ReduceCoin(save.ca[int.Parse(selectCar.name)].unlockPrice);
             ShowSureOrUnlock();
         }
@@ -952,30 +952,29 @@ public class CarData : MonoBehaviour
         {
             getWeapon.gameObject.SetActive(false);
             getWeapon.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
-            // Lowered by 100 to undo the rise. The show tweens rise 90, so the rest position
-            // drifts down 10 each cycle.
-            getWeapon.localPosition = new Vector3(getWeapon.localPosition.x,getWeapon.localPosition.y - 100,getWeapon.localPosition.z);
+            // Lowered by 90 to undo the rise of the show tweens.
+            getWeapon.localPosition = new Vector3(getWeapon.localPosition.x,getWeapon.localPosition.y - 90,getWeapon.localPosition.z);
             return;
         }
         if (getCoinSelf.gameObject.activeSelf)
         {
             getCoinSelf.gameObject.SetActive(false);
             getCoinSelf.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
-            getCoinSelf.localPosition = new Vector3(getCoinSelf.localPosition.x,getCoinSelf.localPosition.y - 100,getCoinSelf.localPosition.z);
+            getCoinSelf.localPosition = new Vector3(getCoinSelf.localPosition.x,getCoinSelf.localPosition.y - 90,getCoinSelf.localPosition.z);
             return;
         }
         if (getCoin.gameObject.activeSelf)
         {
             getCoin.gameObject.SetActive(false);
             getCoin.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
-            getCoin.localPosition = new Vector3(getCoin.localPosition.x,getCoin.localPosition.y - 100,getCoin.localPosition.z);
+            getCoin.localPosition = new Vector3(getCoin.localPosition.x,getCoin.localPosition.y - 90,getCoin.localPosition.z);
             return;
         }
         if (getPhysicalPower.gameObject.activeSelf)
         {
             getPhysicalPower.gameObject.SetActive(false);
             getPhysicalPower.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
-            getPhysicalPower.localPosition = new Vector3(getPhysicalPower.localPosition.x,getPhysicalPower.localPosition.y - 100,getPhysicalPower.localPosition.z);
+            getPhysicalPower.localPosition = new Vector3(getPhysicalPower.localPosition.x,getPhysicalPower.localPosition.y - 90,getPhysicalPower.localPosition.z);
         }
     }
 

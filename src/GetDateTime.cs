@@ -142,6 +142,8 @@ public class GetDateTime : MonoBehaviour
             SeriData.preMonth = times[1];
             SeriData.preYear = times[2];
             SeriData.hasContinueDays++;
+            // Saved before the broadcasts, so the task listeners read the new count.
+            DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
 
             // At seven or more days both conditions can hold, and the events are then broadcast
             // twice.
@@ -155,7 +157,6 @@ public class GetDateTime : MonoBehaviour
                 EventCenter.Broadcast(EType.OpenTaskPanle);
                 EventCenter.Broadcast(EType.MeetTask);
             }
-            DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
         }
         //大于1就代表上次登录时间距离上次已经超过一天，就重置为1
         else if (days > 1 || days < 0)
