@@ -23,6 +23,10 @@ public static partial class Scenes
             wall.AddComponent<CrossWallDestory>();
         }
 
+        // MuchCar sets the car's stats before the car's own Start reads them, and before the HUD and
+        // the spawner look for the active car.
+        MuchCar much = Obj("MuchCar").AddComponent<MuchCar>();
+
         GameObject players = Obj("PlayerController", tag: "PlayerController");
         players.transform.position = new Vector3(0, 0.5f, 0);
         for (int i = 0; i < 6; i++) PlayerCar("car" + i, players.transform);
@@ -32,9 +36,6 @@ public static partial class Scenes
         cam.transform.eulerAngles = new Vector3(15, 0, 0);
         cam.AddComponent<Camera>().fieldOfView = 50;
         cam.AddComponent<RadiaLblur>().shader = Shader.Find("Hidden/RadialBlur");
-
-        // MuchCar picks the car before the HUD and the spawner look for the active one.
-        MuchCar much = Obj("MuchCar").AddComponent<MuchCar>();
 
         Transform canvas = UI("Canvas", null, Screen.width, Screen.height).transform;
         GameObject handle = UI("HandleController", canvas, 600, 600);

@@ -63,7 +63,7 @@ public class CarController : MonoBehaviour {
     public float Revs { get; private set; }
     public float AccelInput { get; private set; }
     public bool isController = true;
-    private bool isSkidAudio = true;
+    private bool isSkidAudio = false;
     private bool isDanQiAudio = true;    
     private bool isCreateSkid = true;
     [Header("TrailFireParticle")]

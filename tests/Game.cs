@@ -38,6 +38,31 @@ public sealed class Game : IDisposable
         return game;
     }
 
+    /// <summary>From the garage into a match; lend decides MuchCar's one-in-ten draw.</summary>
+    public static Game Match(Action<JsonData> edit = null, bool lend = false)
+    {
+        Game game = Garage(edit);
+        for (int seed = 0; ; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            if ((UnityEngine.Random.Range(0, 10) == 0) != lend) continue;
+            UnityEngine.Random.InitState(seed);
+            break;
+        }
+        game.Run("tap Cars EnterGame", "frames 2");
+        return game;
+    }
+
+    /// <summary>The path of the player's active car.</summary>
+    public string Car
+    {
+        get
+        {
+            foreach (Transform t in Find("PlayerController").transform) if (t.gameObject.activeSelf) return "PlayerController/" + t.name;
+            return null;
+        }
+    }
+
     public void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
 
     public void Until(Func<bool> done, int maxFrames = 300)

@@ -1,0 +1,79 @@
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MatchTests
+{
+    static Transform[] Enemies(Game game) => game.Find("EnemyNote").transform.Cast<Transform>().ToArray();
+
+    /// <summary>The player touches the first enemy, then it hits a wall: a kill credited to the player. Returns it.</summary>
+    static Transform Kill(Game game)
+    {
+        Transform enemy = Enemies(game)[0];
+        string path = "EnemyNote/" + enemy.name;
+        game.Run("collide enter " + game.Car + " " + path, "collide exit " + game.Car + " " + path, "collide enter Walls/Wall0 " + path);
+        return enemy;
+    }
+
+    [Fact]
+    public void J14_TheSavedCarDrivesWithItsLevelsAndWeapon()
+    {
+        using var game = Game.Match(d =>
+        {
+            d["sureCar"] = 2; d["isUse"]["2"] = true; d["sureWeaponId"]["2"] = 0;
+            d["keyValuePairs"]["2"]["hpLevel"] = 3; d["keyValuePairs"]["2"]["speedLevel"] = 20;
+        });
+        Assert.Equal("PlayerController/car2", game.Car);
+        Assert.Single(game.Find("PlayerController").transform.Cast<Transform>(), t => t.gameObject.activeSelf);
+        Assert.Equal(3 + 18 + 10, game.Get<CarUseControl>(game.Car).HP);
+        Assert.Equal(200f, game.Get<CarController>(game.Car).m_Topspeed);
+        Assert.Equal(1500f, game.Get<Rigidbody>(game.Car).mass);
+        Assert.Equal(2, game.Get<CarController>(game.Car).atk);
+        Assert.True(game.Active(game.Car + "/weapons/weapon0"));
+        Assert.Equal(31, game.Get<Slider>("Canvas/PlayerInfoUI/hpSlider").maxValue);
+    }
+
+    [Fact]
+    public void J14_OneTimeInTenABetterCarIsLentWithFullStats()
+    {
+        using var game = Game.Match(lend: true);
+        int lent = int.Parse(game.Car.Substring("PlayerController/car".Length));
+        Assert.InRange(lent, 1, 5);
+        JsonData car = game.Save["cars"][lent];
+        Assert.Equal(int.Parse(car["hp"].ToString()), game.Get<CarUseControl>(game.Car).HP);
+        Assert.Equal(float.Parse(car["speed"].ToString()), game.Get<CarController>(game.Car).m_Topspeed);
+        float x = game.Find("Canvas/GetCar").transform.localPosition.x;
+        game.Run("frames 20");
+        Assert.True(game.Find("Canvas/GetCar").transform.localPosition.x > x);
+    }
+
+    [Fact]
+    public void J15_BarriersAndEnemiesFillTheGroundAndEachKillAddsAnEnemy()
+    {
+        using var game = Game.Match();
+        Transform[] barriers = game.Find("BarrierNote").transform.Cast<Transform>().ToArray();
+        Assert.Equal(150, barriers.Length);
+        Assert.Equal(10, Enemies(game).Length);
+        Assert.All(barriers.Concat(Enemies(game)), t => Assert.True(Mathf.Abs(t.position.x) <= 420 && Mathf.Abs(t.position.z) <= 420));
+        Assert.All(Enemies(game), t => Assert.True(t.GetComponent<EnemyAI>().MaxSpeed < 150));
+        Transform killed = Kill(game);
+        Assert.False(killed);
+        Assert.Equal(10, Enemies(game).Length);
+        game.Run("tap CreateBarrier CreateBuildingsSide", "tap CreateBarrier CreateBuildingsInside 4");
+        Assert.True(game.Find("BuildingsNote").transform.childCount > 4);
+    }
+
+    [Fact]
+    public void J15_EnemiesAreSpreadClearOfEachOther()
+    {
+        using var game = Game.Match();
+        Transform[] placed = game.Find("BarrierNote").transform.Cast<Transform>().Concat(Enemies(game)).ToArray();
+        int close = 0;
+        for (int i = 0; i < placed.Length; i++)
+            for (int j = i + 1; j < placed.Length; j++)
+                if (Vector3.Distance(placed[i].position, placed[j].position) < 2) close++;
+        Assert.True(close <= 2, close + " pairs overlap");
+    }
+}
