@@ -34,33 +34,41 @@ public class Host
         return t ? t.gameObject : null;
     }
 
-    /// <summary>Runs one command, then one frame (frames N runs N).</summary>
+    /// <summary>Runs one command in one frame, after its Start calls (frames N runs N frames).</summary>
     public void Run(string line)
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        try
+        if (w[0] == "frames")
         {
-            switch (w[0])
-            {
-                case "tap": Tap(Need(w[1]), w[2], w.Length > 3 ? w[3] : null); break;
-                case "down": Pointer<IPointerDownHandler>(w, (h, e) => h.OnPointerDown(e)); break;
-                case "up": Pointer<IPointerUpHandler>(w, (h, e) => h.OnPointerUp(e)); break;
-                case "drag": Pointer<IDragHandler>(w, (h, e) => h.OnDrag(e)); break;
-                case "enddrag": Pointer<IEndDragHandler>(w, (h, e) => h.OnEndDrag(e)); break;
-                case "gui": EngineLoop.ClickGui(line.Trim().Substring(4)); break;
-                case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-                case "pause": EngineLoop.Broadcast("OnApplicationPause", true); break;
-                case "resume": EngineLoop.Broadcast("OnApplicationPause", false); break;
-                case "collide": Contact(w[1], Need(w[2]), Need(w[3]), true); break;
-                case "trigger": Contact(w[1], Need(w[2]), Need(w[3]), false); break;
-                case "frames": for (int i = 0; i < int.Parse(w[1]) && !Quit; i++) EngineLoop.Frame(); return;
-                case "show": Show(Need(w[1]), w[1]); break;
-                case "save": Out.WriteLine(File.ReadAllText(Path.Combine(Application.persistentDataPath, "HGFdata.Json"))); break;
-                default: Out.WriteLine("Unknown command: " + w[0]); return;
-            }
+            for (int i = 0; i < int.Parse(w[1]) && !Quit; i++) EngineLoop.Frame();
+            return;
         }
-        catch (Exception e) when (!(e is TargetInvocationException)) { Out.WriteLine("Host: " + e.Message); return; }
-        EngineLoop.Frame();
+        EngineLoop.Frame(() =>
+        {
+            try { Execute(w, line); }
+            catch (Exception e) when (!(e is TargetInvocationException)) { Out.WriteLine("Host: " + e.Message); }
+        });
+    }
+
+    void Execute(string[] w, string line)
+    {
+        switch (w[0])
+        {
+            case "tap": Tap(Need(w[1]), w[2], w.Length > 3 ? w[3] : null); break;
+            case "down": Pointer<IPointerDownHandler>(w, (h, e) => h.OnPointerDown(e)); break;
+            case "up": Pointer<IPointerUpHandler>(w, (h, e) => h.OnPointerUp(e)); break;
+            case "drag": Pointer<IDragHandler>(w, (h, e) => h.OnDrag(e)); break;
+            case "enddrag": Pointer<IEndDragHandler>(w, (h, e) => h.OnEndDrag(e)); break;
+            case "gui": EngineLoop.ClickGui(line.Trim().Substring(4)); break;
+            case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+            case "pause": EngineLoop.Broadcast("OnApplicationPause", true); break;
+            case "resume": EngineLoop.Broadcast("OnApplicationPause", false); break;
+            case "collide": Contact(w[1], Need(w[2]), Need(w[3]), true); break;
+            case "trigger": Contact(w[1], Need(w[2]), Need(w[3]), false); break;
+            case "show": Show(Need(w[1]), w[1]); break;
+            case "save": Out.WriteLine(File.ReadAllText(Path.Combine(Application.persistentDataPath, "HGFdata.Json"))); break;
+            default: Out.WriteLine("Unknown command: " + w[0]); break;
+        }
     }
 
     static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("no object at " + path);

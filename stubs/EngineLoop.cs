@@ -69,12 +69,13 @@ namespace UnityEngine
                 if (!go.isAsset && go.transform.parent == null && go.activeSelf) AwakeTree(go);
         }
 
-        /// <summary>Runs one frame of 0.02 s × Time.timeScale.</summary>
-        public static void Frame()
+        /// <summary>Runs one frame of 0.02 s × Time.timeScale; input (the host's events) comes after Start, as the event system's.</summary>
+        public static void Frame(Action input = null)
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Live()) if (b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
+            input?.Invoke();
             foreach (MonoBehaviour b in Live()) if (Running(b)) Send(b, "FixedUpdate");
             foreach (MonoBehaviour b in Live()) if (Running(b)) Send(b, "Update");
             StepCoroutines();
