@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, OutQuad }
     public enum LoopType { Restart, Yoyo }
     public delegate void TweenCallback();
     public delegate T DOGetter<out T>();
@@ -30,13 +30,7 @@ namespace DG.Tweening
 
         static float Eased(Ease e, float p)
         {
-            switch (e)
-            {
-                case Ease.Linear: return p;
-                case Ease.InQuad: return p * p;
-                case Ease.InOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
-                default: return 1 - (1 - p) * (1 - p);
-            }
+            return e == Ease.Linear ? p : 1 - (1 - p) * (1 - p);
         }
 
         /// <summary>Advances by dt; false once the tween is over.</summary>

@@ -30,8 +30,6 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static T Instantiate<T>(T original) where T : Object => EngineLoop.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => EngineLoop.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => EngineLoop.Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => EngineLoop.Clone(original, parent, position, rotation);
         /// <summary>Destroys the object at the end of the frame, or t seconds (scaled) later.</summary>
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -88,7 +86,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in components) if (!c.destroyed && c is T t) return t; return default; }
-        public Component GetComponent(Type type) { foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         /// <summary>Depth first, on active objects only, as the engine does.</summary>
         public T GetComponentInChildren<T>()
@@ -137,7 +134,6 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
@@ -152,7 +148,6 @@ namespace UnityEngine
     {
         internal bool awoken, started;
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
-        public void StopAllCoroutines() { foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this) c.done = true; }
         /// <summary>Calls the named method after time seconds (scaled).</summary>
         public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((this, methodName, Time.time + time));
     }
@@ -211,10 +206,8 @@ namespace UnityEngine
             set => localRot = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector3 centerOfMass;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void AddForce(Vector3 force)
         {
             if (force.y < 0) force.y = 0;
@@ -50,7 +49,7 @@ namespace UnityEngine
     public struct WheelHit
     {
         public Vector3 point, normal;
-        public float forwardSlip, sidewaysSlip;
+        public float forwardSlip;
     }
 
     /// <summary>Keeps its torques and steer angle and always stands on flat ground.</summary>
@@ -80,8 +79,6 @@ namespace UnityEngine
         public ContactPoint[] contacts = new ContactPoint[0];
         public Rigidbody rigidbody => collider ? collider.attachedRigidbody : null;
         public Transform transform => rigidbody ? rigidbody.transform : collider.transform;
-        public GameObject gameObject => transform.gameObject;
-        public int contactCount => contacts.Length;
         public ContactPoint GetContact(int index) => contacts[index];
     }
 
@@ -90,7 +87,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public static class Physics

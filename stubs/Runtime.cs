@@ -22,7 +22,6 @@ namespace UnityEngine
         /// <summary>Where log lines go; the host prints them.</summary>
         public static Action<string> Sink = Console.WriteLine;
         public static void Log(object message) => Sink(Convert.ToString(message, System.Globalization.CultureInfo.InvariantCulture));
-        public static void LogWarning(object message) => Sink("Warning: " + message);
         public static void LogError(object message) => Sink("Error: " + message);
         public static void LogException(Exception exception) => Sink("Exception: " + exception);
     }
@@ -39,7 +38,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) => EngineLoop.RequestLoad(name);
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -180,7 +179,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;

@@ -73,6 +73,5 @@ namespace UnityEngine.SceneManagement
     {
         /// <summary>Loads a scene that the host registered, at the end of the frame.</summary>
         public static void LoadScene(int sceneBuildIndex) => EngineLoop.RequestLoad(sceneBuildIndex);
-        public static void LoadScene(string sceneName) => EngineLoop.RequestLoad(sceneName);
     }
 }
