@@ -8,7 +8,6 @@ public class CombatTests
     static Transform FirstEnemy(Game game) => game.Find("EnemyNote").transform.GetChild(0);
     static string PathOf(Transform enemy) => "EnemyNote/" + enemy.name;
     static Transform[] Pooled(Game game, string name) => game.Find("PoolNote").transform.Cast<Transform>().Where(t => t.name == name + "(Clone)").ToArray();
-    static string Kills(Game game) => game.Text("Canvas/PlayerInfoUI/killNumberNumbe/Text");
 
     /// <summary>Sets both speeds, then the check triggers meet and the bodies touch.</summary>
     static void Crash(Game game, Transform enemy, float playerSpeed, float enemySpeed)
@@ -59,12 +58,12 @@ public class CombatTests
         Assert.Single(wreck.Find("weapons").Cast<Transform>(), w => w.gameObject.activeSelf);
         Assert.NotEmpty(Pooled(game, "Explosion_Large"));
         Assert.Equal(10, game.Find("EnemyNote").transform.childCount);
-        Assert.Equal("1", Kills(game));
+        Assert.Equal("1", game.Kills);
 
         Transform other = FirstEnemy(game);
         game.Run("collide enter Walls/Wall0 " + PathOf(other), "frames 1");
         Assert.False(other);
-        Assert.Equal("1", Kills(game));
+        Assert.Equal("1", game.Kills);
     }
 
     [Fact]
@@ -76,7 +75,7 @@ public class CombatTests
         pinned.GetComponent<Rigidbody>().velocity = Vector3.zero;
         game.Run("collide enter " + game.Car + " " + PathOf(pinned), "collide stay " + game.Car + " " + PathOf(pinned), "collide enter BuildingsNote/buildingSide0(Clone) " + PathOf(pinned));
         Assert.False(pinned);
-        Assert.Equal("1", Kills(game));
+        Assert.Equal("1", game.Kills);
 
         Transform launched = FirstEnemy(game);
         game.Run("trigger exit " + PathOf(launched) + " Ground");
@@ -92,7 +91,7 @@ public class CombatTests
         game.Run("collide enter " + game.Car + " boss", "collide exit " + game.Car + " boss", "collide enter Walls/Wall1 boss", "frames 1");
         Assert.False(game.Find("boss"));
         Assert.Single(Pooled(game, "boss_Destroyed"));
-        Assert.Equal("21", Kills(game));
+        Assert.Equal("21", game.Kills);
         float x = game.Find("Canvas/KillBoss").transform.localPosition.x;
         game.Run("frames 10");
         Assert.True(game.Find("Canvas/KillBoss").transform.localPosition.x > x);
@@ -117,7 +116,7 @@ public class CombatTests
         Assert.False(boss);
         Assert.Single(Pooled(game, "boss_Destroyed"));
         Assert.Equal(11, game.Find("EnemyNote").transform.childCount);
-        Assert.Equal("1", Kills(game));
+        Assert.Equal("1", game.Kills);
     }
 
     [Fact]

@@ -63,6 +63,18 @@ public sealed class Game : IDisposable
         }
     }
 
+    /// <summary>The player touches the first enemy, then it hits a wall: a kill credited to the player. Returns it.</summary>
+    public Transform Kill()
+    {
+        Transform enemy = Find("EnemyNote").transform.GetChild(0);
+        string path = "EnemyNote/" + enemy.name;
+        Run("collide enter " + Car + " " + path, "collide exit " + Car + " " + path, "collide enter Walls/Wall0 " + path);
+        return enemy;
+    }
+
+    /// <summary>The HUD's kill count.</summary>
+    public string Kills => Text("Canvas/PlayerInfoUI/killNumberNumbe/Text");
+
     public void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
 
     public void Until(Func<bool> done, int maxFrames = 300)

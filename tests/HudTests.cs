@@ -5,24 +5,16 @@ using Xunit;
 
 public class HudTests
 {
-    static string Kills(Game game) => game.Text("Canvas/PlayerInfoUI/killNumberNumbe/Text");
-
-    static void Kill(Game game)
-    {
-        string path = "EnemyNote/" + game.Find("EnemyNote").transform.GetChild(0).name;
-        game.Run("collide enter " + game.Car + " " + path, "collide exit " + game.Car + " " + path, "collide enter Walls/Wall0 " + path);
-    }
-
     [Fact]
     public void J19_AStreakOfSixOrMoreCountsTwoAndEndsAfterSixSeconds()
     {
         using var game = Game.Match();
-        for (int i = 0; i < 7; i++) Kill(game);
-        Assert.Equal("8", Kills(game));
+        for (int i = 0; i < 7; i++) game.Kill();
+        Assert.Equal("8", game.Kills);
         Assert.Contains(game.Find("Canvas/PlayerInfoUI/showKillPos").transform.Cast<Transform>(), t => t.GetComponent<Text>().text == "7连杀");
         game.Run("frames 310");
-        Kill(game);
-        Assert.Equal("9", Kills(game));
+        game.Kill();
+        Assert.Equal("9", game.Kills);
     }
 
     [Fact]
@@ -44,8 +36,8 @@ public class HudTests
     public void J20_ExitGamePaysTenCoinsAKillAndSavesTheTasks()
     {
         using var game = Game.Match(d => d["coin"] = 5);
-        Kill(game);
-        Kill(game);
+        game.Kill();
+        game.Kill();
         game.Run("tap Canvas/PlayerInfoUI ExitGame", "frames 5");
         Assert.Equal("Garage", EngineLoop.ActiveScene);
         Assert.Equal(25, game.SaveInt("coin"));
@@ -58,7 +50,7 @@ public class HudTests
     public void J20_TheAdPaysFiveTimesTheCoins()
     {
         using var game = Game.Match();
-        Kill(game);
+        game.Kill();
         game.Run("tap Canvas/PlayerInfoUI DoubleGetCoin");
         Assert.True(game.Find("Canvas/PlayerInfoUI/settlement/doubleCoin").activeSelf);
         Assert.False(game.Find("Canvas/PlayerInfoUI/settlement/jieSuan").activeSelf);
@@ -74,10 +66,10 @@ public class HudTests
     public void J20_FightingAgainSpendsStaminaOrOffersTheStaminaAd()
     {
         using var game = Game.Match();
-        Kill(game);
+        game.Kill();
         game.Run("tap Canvas/PlayerInfoUI FightingAgain", "frames 2");
         Assert.Equal("Match", EngineLoop.ActiveScene);
-        Assert.Equal("0", Kills(game));
+        Assert.Equal("0", game.Kills);
         Assert.Equal(8, game.SaveInt("physicalPower"));
         Assert.Equal(10, game.SaveInt("coin"));
 
@@ -97,12 +89,12 @@ public class HudTests
     public void J21_PooledEffectsReturnAndAreReused()
     {
         using var game = Game.Match();
-        Kill(game);
+        game.Kill();
         Transform explosion = game.Find("PoolNote/Explosion_Large(Clone)").transform;
         Assert.True(explosion.gameObject.activeSelf);
         game.Run("frames 110");
         Assert.False(explosion.gameObject.activeSelf);
-        Kill(game);
+        game.Kill();
         Assert.True(explosion.gameObject.activeSelf);
         Assert.Single(game.Find("PoolNote").transform.Cast<Transform>(), t => t.name == "Explosion_Large(Clone)");
     }

@@ -8,15 +8,6 @@ public class MatchTests
 {
     static Transform[] Enemies(Game game) => game.Find("EnemyNote").transform.Cast<Transform>().ToArray();
 
-    /// <summary>The player touches the first enemy, then it hits a wall: a kill credited to the player. Returns it.</summary>
-    static Transform Kill(Game game)
-    {
-        Transform enemy = Enemies(game)[0];
-        string path = "EnemyNote/" + enemy.name;
-        game.Run("collide enter " + game.Car + " " + path, "collide exit " + game.Car + " " + path, "collide enter Walls/Wall0 " + path);
-        return enemy;
-    }
-
     [Fact]
     public void J14_TheSavedCarDrivesWithItsLevelsAndWeapon()
     {
@@ -58,7 +49,7 @@ public class MatchTests
         Assert.Equal(10, Enemies(game).Length);
         Assert.All(barriers.Concat(Enemies(game)), t => Assert.True(Mathf.Abs(t.position.x) <= 420 && Mathf.Abs(t.position.z) <= 420));
         Assert.All(Enemies(game), t => Assert.True(t.GetComponent<EnemyAI>().MaxSpeed < 150));
-        Transform killed = Kill(game);
+        Transform killed = game.Kill();
         Assert.False(killed);
         Assert.Equal(10, Enemies(game).Length);
         game.Run("tap CreateBarrier CreateBuildingsSide", "tap CreateBarrier CreateBuildingsInside 4");
