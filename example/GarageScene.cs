@@ -66,18 +66,11 @@ public static partial class Scenes
         data.weaponDefense = Slider("weaponDefense", property, 0, 30);
         data.baseAtk = Slider("baseAtk", property, 0, 5);
         data.weaponAtk = Slider("weaponAtk", property, 0, 5);
-        data.hp_current = Label("hp_current", property);
-        data.speed_current = Label("speed_current", property);
-        data.aSpeed_current = Label("aSpeed_current", property);
-        data.weight_current = Label("weight_current", property);
-        data.contro_current = Label("contro_current", property);
-        data.defense = Label("defense", property);
-        data.atk = Label("atk", property);
-        data.hp_button = UI("hp_button", property);
-        data.speed_button = UI("speed_button", property);
-        data.aSpeed_button = UI("aSpeed_button", property);
-        data.weight_button = UI("weight_button", property);
-        data.contro_button = UI("contro_button", property);
+        // The stat texts and upgrade buttons are named as CarData's fields.
+        foreach (string text in new[] { "hp_current", "speed_current", "aSpeed_current", "weight_current", "contro_current", "defense", "atk" })
+            data.Set(text, Label(text, property));
+        foreach (string button in new[] { "hp_button", "speed_button", "aSpeed_button", "weight_button", "contro_button" })
+            data.Set(button, UI(button, property));
         data.coin = coin;
         data.physicalPower = power;
         data.todayGetCoinCount = adCounts;

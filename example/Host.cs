@@ -112,7 +112,6 @@ public class Host
             object arg = otherCol;
             if (collision)
             {
-                Collider selfCol = self.GetComponent<Collider>();
                 Vector3 point = otherCol.bounds.ClosestPoint(self.transform.position);
                 arg = new Collision { collider = otherCol, contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - point).normalized } } };
             }

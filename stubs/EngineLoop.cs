@@ -76,8 +76,10 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Live()) if (b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
             input?.Invoke();
-            foreach (MonoBehaviour b in Live()) if (Running(b)) Send(b, "FixedUpdate");
-            foreach (MonoBehaviour b in Live()) if (Running(b)) Send(b, "Update");
+            // What is made from here on has not started, so one list serves the rest of the frame.
+            List<MonoBehaviour> live = Live();
+            foreach (MonoBehaviour b in live) if (Running(b)) Send(b, "FixedUpdate");
+            foreach (MonoBehaviour b in live) if (Running(b)) Send(b, "Update");
             StepCoroutines();
             foreach (var inv in invokes.ToList())
             {
@@ -90,7 +92,7 @@ namespace UnityEngine
                 if (!cam.destroyed && cam.enabled && cam.gameObject.activeInHierarchy)
                     foreach (MonoBehaviour b in cam.gameObject.GetComponents<MonoBehaviour>())
                         if (Running(b)) Send(b, "OnRenderImage", new RenderTexture(Screen.width, Screen.height), new RenderTexture(Screen.width, Screen.height));
-            foreach (MonoBehaviour b in Live()) if (Running(b)) Send(b, "OnGUI");
+            foreach (MonoBehaviour b in live) if (Running(b)) Send(b, "OnGUI");
             guiClick = null;
             keysDown.Clear();
             foreach (var d in destroyQueue.ToList())
@@ -119,7 +121,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live()) if (b.awoken) Send(b, message, args);
         }
 
-        /// <summary>Sends a message by name to the scripts on one object; returns whether any had it.</summary>
+        /// <summary>Sends a message by name to the scripts on one object.</summary>
         public static void SendTo(GameObject go, string message, params object[] args)
         {
             foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) if (b.awoken && b.enabled) Send(b, message, args);
