@@ -415,6 +415,12 @@ public class CarData : MonoBehaviour
             levelHp_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["hpLevel"]))+save.ca[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]));
 
             this.hp_current.text = levelHp_green.value.ToString();
+            // Uses the value from before this tap plus the step, so the button hides on the tap
+            // that reaches max.
+            if ((hp_current + addHP) >= hp_max)
+            {
+                hp_button.SetActive(false);
+            }
         }
         else
         {
@@ -424,13 +430,6 @@ public class CarData : MonoBehaviour
             {
                 ShowGetCoin();
             }
-        }
-        // Uses the value from before this tap plus the step, so the button hides on the tap that
-        // reaches max. It also hides when the upgrade failed for lack of coins and the step would
-        // have reached max.
-        if ((hp_current + addHP) >= hp_max)
-        {
-            hp_button.SetActive(false);
         }
     }
     /// <summary>
@@ -454,6 +453,11 @@ public class CarData : MonoBehaviour
             JsonData exchange = DataManager.Instance.ToJsonData();
             levelSpeed_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["speedLevel"]))+save.ca[int.Parse(selectCar.name)].speedBase;
             this.speed_current.text = levelSpeed_green.value.ToString();
+            // Same hide rule as HP: the pre-upgrade value plus the step is compared with max.
+            if ((speed_current + addSpeed) >= speed_max)
+            {
+                speed_button.SetActive(false);
+            }
         }
         else
         {
@@ -461,12 +465,6 @@ public class CarData : MonoBehaviour
             {
                 ShowGetCoin();
             }
-        }
-
-        // Same hide rule as HP: the pre-upgrade value plus the step is compared with max.
-        if ((speed_current + addSpeed) >= speed_max)
-        {
-            speed_button.SetActive(false);
         }
     }
     /// <summary>
@@ -492,6 +490,10 @@ public class CarData : MonoBehaviour
             // Kept consistent with MuchCarCurrentText: acceleration is shown as 50 / (level +
             // base).
             this.aSpeed_current.text = (50/levelAspeed_green.value).ToString();
+            if ((aSpeed_current + addAspeed) >= aSpeed_max)
+            {
+                aSpeed_button.SetActive(false);
+            }
         }
         else
         {
@@ -499,10 +501,6 @@ public class CarData : MonoBehaviour
             {
                 ShowGetCoin();
             }
-        }
-        if ((aSpeed_current + addAspeed) >= aSpeed_max)
-        {
-            aSpeed_button.SetActive(false);
         }
     }
     /// <summary>
@@ -526,6 +524,10 @@ public class CarData : MonoBehaviour
             JsonData exchange = DataManager.Instance.ToJsonData();
             levelWeight_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.ca[int.Parse(selectCar.name)].weightBase;
             this.weight_current.text = levelWeight_green.value.ToString();
+            if ((weight_current + addWeight) >= weight_max)
+            {
+                weight_button.SetActive(false);
+            }
         }
         else
         {
@@ -533,10 +535,6 @@ public class CarData : MonoBehaviour
             {
                 ShowGetCoin();
             }
-        }
-        if ((weight_current + addWeight) >= weight_max)
-        {
-            weight_button.SetActive(false);
         }
     }
     /// <summary>
@@ -560,6 +558,10 @@ public class CarData : MonoBehaviour
             JsonData exchange = DataManager.Instance.ToJsonData();
             levelContro_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["controLevel"]))+save.ca[int.Parse(selectCar.name)].controBase;
             this.contro_current.text = levelContro_green.value.ToString();
+            if ((contro_current + addContro) >= contro_max)
+            {
+                contro_button.SetActive(false);
+            }
         }
         else
         {
@@ -567,10 +569,6 @@ public class CarData : MonoBehaviour
             {
                 ShowGetCoin();
             }
-        }
-        if ((contro_current + addContro) >= contro_max)
-        {
-            contro_button.SetActive(false);
         }
     }
     /// <summary>
@@ -625,8 +623,7 @@ public class CarData : MonoBehaviour
         {
             getPhysicalPower.gameObject.SetActive(true);
             getPhysicalPower.GetComponent<Image>().DOColor(new Color(0.27f, 0.27f, 0.27f, 0.95f), 0.5f);//执行渐变
-            // The rise target is taken from getCoin's position, not getPhysicalPower's own.
-            getPhysicalPower.DOLocalMoveY(getCoin.localPosition.y + 90, 0.5f);
+            getPhysicalPower.DOLocalMoveY(getPhysicalPower.localPosition.y + 90, 0.5f);
         }
     }
     public void ShowGetCoinSelf()
@@ -636,7 +633,7 @@ public class CarData : MonoBehaviour
         {
             getCoinSelf.gameObject.SetActive(true);
             getCoinSelf.GetComponent<Image>().DOColor(new Color(0.27f, 0.27f, 0.27f, 0.95f), 0.5f);//执行渐变
-            getCoinSelf.DOLocalMoveY(getCoin.localPosition.y + 90, 0.5f);
+            getCoinSelf.DOLocalMoveY(getCoinSelf.localPosition.y + 90, 0.5f);
         }
     }
 
@@ -769,9 +766,12 @@ public class CarData : MonoBehaviour
         }
         Transform jt = transform.GetChild(sureCar).Find("jt");
         jt.gameObject.SetActive(true);
-        // Each confirm adds another endless yoyo tween on the marker without killing the previous
-        // one.
-        jt.DOMoveY(jt.position.y + 0.1f, 0.5f).SetLoops(-1, LoopType.Yoyo);
+        // The marker starts its endless yoyo bob only when none is running on it yet, so
+        // confirming the same car again does not stack bobs.
+        if (!DOTween.IsTweening(jt))
+        {
+            jt.DOMoveY(jt.position.y + 0.1f, 0.5f).SetLoops(-1, LoopType.Yoyo);
+        }
     }
     /// <summary>
     /// 显示确定按钮还是解锁按钮
@@ -951,14 +951,18 @@ public class CarData : MonoBehaviour
         if (getWeapon.gameObject.activeSelf)
         {
             getWeapon.gameObject.SetActive(false);
+            // The show tweens are finished first, so lowering by 90 undoes the whole rise.
+            getWeapon.DOKill(true);
+            getWeapon.GetComponent<Image>().DOKill(true);
             getWeapon.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
-            // Lowered by 90 to undo the rise of the show tweens.
             getWeapon.localPosition = new Vector3(getWeapon.localPosition.x,getWeapon.localPosition.y - 90,getWeapon.localPosition.z);
             return;
         }
         if (getCoinSelf.gameObject.activeSelf)
         {
             getCoinSelf.gameObject.SetActive(false);
+            getCoinSelf.DOKill(true);
+            getCoinSelf.GetComponent<Image>().DOKill(true);
             getCoinSelf.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
             getCoinSelf.localPosition = new Vector3(getCoinSelf.localPosition.x,getCoinSelf.localPosition.y - 90,getCoinSelf.localPosition.z);
             return;
@@ -966,6 +970,8 @@ public class CarData : MonoBehaviour
         if (getCoin.gameObject.activeSelf)
         {
             getCoin.gameObject.SetActive(false);
+            getCoin.DOKill(true);
+            getCoin.GetComponent<Image>().DOKill(true);
             getCoin.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
             getCoin.localPosition = new Vector3(getCoin.localPosition.x,getCoin.localPosition.y - 90,getCoin.localPosition.z);
             return;
@@ -973,6 +979,8 @@ public class CarData : MonoBehaviour
         if (getPhysicalPower.gameObject.activeSelf)
         {
             getPhysicalPower.gameObject.SetActive(false);
+            getPhysicalPower.DOKill(true);
+            getPhysicalPower.GetComponent<Image>().DOKill(true);
             getPhysicalPower.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 0);
             getPhysicalPower.localPosition = new Vector3(getPhysicalPower.localPosition.x,getPhysicalPower.localPosition.y - 90,getPhysicalPower.localPosition.z);
         }
@@ -1110,15 +1118,6 @@ public class CarData : MonoBehaviour
             ShowGetCoin();
             return;
         }
-        //任务完成弹板
-        if (!SeriData.isFirstWeapon)
-        {
-            SeriData.isFirstWeapon = true;
-            DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
-            EventCenter.Broadcast(EType.OpenTaskPanle);
-            EventCenter.Broadcast(EType.MeetTask);
-            
-        }
         switch (weaponIndex)
         {
             case 0:
@@ -1155,6 +1154,15 @@ public class CarData : MonoBehaviour
                     EventCenter.Broadcast(EType.MeetTask);
                 }
                 break;
+        }
+        //任务完成弹板（武器已买下，4号位被拒时上面已返回）
+        if (!SeriData.isFirstWeapon)
+        {
+            SeriData.isFirstWeapon = true;
+            DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
+            EventCenter.Broadcast(EType.OpenTaskPanle);
+            EventCenter.Broadcast(EType.MeetTask);
+            
         }
         DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
         UpdataShow();

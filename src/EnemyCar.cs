@@ -98,7 +98,8 @@ public class EnemyCar : MonoBehaviour
             if (playerScroe && playerScroe.CompareTag("Player"))
             {
                 // The flag is cleared on every player kill and set only when this object is named
-                // "boss", so it reflects the latest kill alone.
+                // "boss", so AddScore gives the +20 to the boss kill alone; the boss task is
+                // marked there on the boss kill itself, so later kills do not lose it.
                 if (PlayerInfoUI.isBossDie)
                 {
                     PlayerInfoUI.isBossDie = false;

@@ -199,8 +199,10 @@ public class PlayerInfoUI : MonoBehaviour
         killCount += count >= 6 ? 2 : 1;
         if (isBossDie)
         {
-            // Adds 20 kills, which is worth 200 coins at settlement.
+            // Adds 20 kills, which is worth 200 coins at settlement. The boss kill also marks the
+            // boss task, which is saved with the settlement.
             killCount += 20;
+            SeriData.isKillBoss = true;
             Transform boss = transform.parent.Find("KillBoss");
             boss.DOLocalMoveX(Screen.width + boss.GetComponent<RectTransform>().sizeDelta.x, 10).SetEase(Ease.Linear);
         }

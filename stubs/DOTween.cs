@@ -1,7 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): real tweens for the calls the game makes (DOTween.To,
-// DOScale, DOMoveX/Y, DOLocalMoveX/Y, Image.DOColor) with SetEase, SetLoops and OnComplete. A hidden
-// runner object kept across scenes advances them by Time.deltaTime each frame; a tween whose target
-// is destroyed stops.
+// DOScale, DOMoveX/Y, DOLocalMoveX/Y, Image.DOColor) with SetEase, SetLoops and OnComplete, and
+// DOKill / DOTween.IsTweening by target. A hidden runner object kept across scenes advances them
+// by Time.deltaTime each frame; a tween whose target is destroyed stops.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,6 +56,14 @@ namespace DG.Tweening
             apply(Eased(ease, p));
             return true;
         }
+
+        /// <summary>Jumps to the end value and runs OnComplete, as Complete does.</summary>
+        internal void Complete()
+        {
+            if (!begun) { begun = true; start?.Invoke(); }
+            apply(Eased(ease, loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f));
+            onComplete?.Invoke();
+        }
     }
 
     public class Tweener : Tween { }
@@ -101,10 +109,26 @@ namespace DG.Tweening
             float from = 0;
             return DOTweenComponent.Add(null, duration, () => from = getter(), p => setter(from + (endValue - from) * p));
         }
+
+        public static bool IsTweening(object targetOrId)
+        {
+            return DOTweenComponent.tweens.Exists(t => ReferenceEquals(t.target, targetOrId));
+        }
     }
 
     public static class ShortcutExtensions
     {
+        /// <summary>Stops the target's tweens; with complete they first jump to their end.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            List<Tween> killed = DOTweenComponent.tweens.FindAll(t => ReferenceEquals(t.target, target));
+            foreach (Tween t in killed)
+            {
+                DOTweenComponent.tweens.Remove(t);
+                if (complete) t.Complete();
+            }
+            return killed.Count;
+        }
         static Tweener Axis(Transform t, float end, float duration, bool local, int axis)
         {
             float from = 0;

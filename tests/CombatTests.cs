@@ -95,9 +95,10 @@ public class CombatTests
         float x = game.Find("Canvas/KillBoss").transform.localPosition.x;
         game.Run("frames 10");
         Assert.True(game.Find("Canvas/KillBoss").transform.localPosition.x > x);
+        game.Kill();
         game.Run("tap Canvas/PlayerInfoUI ExitGame");
         Assert.Equal("True", game.Save["isKillBoss"].ToString());
-        Assert.Equal(210, game.SaveInt("coin"));
+        Assert.Equal(220, game.SaveInt("coin"));
     }
 
     [Fact]

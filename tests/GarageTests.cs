@@ -81,13 +81,14 @@ public class GarageTests
     [Fact]
     public void J5_UpgradeRefusals()
     {
-        using var game = Game.Garage(d => { d["coin"] = 100; d["keyValuePairs"]["0"]["controLevel"] = 15; });
+        using var game = Game.Garage(d => { d["coin"] = 100; d["keyValuePairs"]["0"]["controLevel"] = 15; d["keyValuePairs"]["0"]["speedLevel"] = 40; });
         game.Run("tap Cars WriteIntoText_Contro 5");
         Assert.False(game.Active("Canvas/property/contro_button"));
         Assert.Equal(0, game.SaveInt("coin"));
-        game.Run("tap Cars WriteIntoText_Weight 100");
+        game.Run("tap Cars WriteIntoText_Speed 10");
         Assert.True(game.Active("Canvas/popups/getCoin"));
-        Assert.Equal("0", game.Save["keyValuePairs"]["0"]["weihtLevel"].ToString());
+        Assert.True(game.Active("Canvas/property/speed_button"));
+        Assert.Equal("40", game.Save["keyValuePairs"]["0"]["speedLevel"].ToString());
         game.Run("tap Cars OnClickNo", "tap Cars SelectCar -1", "frames 20", "tap Cars WriteIntoText_Aspeed 5");
         Assert.Equal("该车还未解锁,无法升级", game.Text("Canvas/popups/levelFull"));
         Assert.Equal("0", game.Save["keyValuePairs"]["1"]["aSpeedLevel"].ToString());
@@ -135,7 +136,12 @@ public class GarageTests
     public void J7_ConfirmingACarSavesItAndMovesTheMarker()
     {
         using var game = Game.Garage(d => Owned(d, 1));
-        game.Run("tap Cars SelectCar -1", "frames 20", "tap Cars SureCar");
+        game.Run("tap Cars SelectCar -1", "frames 20");
+        Transform jt = game.Find("Cars/1/jt").transform;
+        float rest = jt.position.y, top = rest;
+        for (int i = 0; i < 3; i++) game.Run("tap Cars SureCar", "frames 10");
+        for (int i = 0; i < 60; i++, top = Math.Max(top, jt.position.y)) game.Run("frames 1");
+        Assert.Equal(rest + 0.1f, top, 3);
         Assert.Equal(1, game.SaveInt("sureCar"));
         Assert.True(game.Active("Cars/1/jt"));
         Assert.False(game.Active("Cars/0/jt"));
@@ -170,6 +176,7 @@ public class GarageTests
         game.Run("tap Cars CoinUnLockWeapon");
         Assert.Equal("需要前4个装备都解锁", game.Text("Canvas/popups/levelFull"));
         Assert.Equal(5000, game.SaveInt("coin"));
+        Assert.Equal("False", game.Save["isFirstWeapon"].ToString());
         game.Run("frames 80", "tap Cars ShowGetWeapon");
         Assert.False(game.Active("Canvas/popups/getWeapon"));
         for (int i = 0; i < 4; i++) game.Run("tap Cars SelectWeapon 0");
@@ -205,16 +212,23 @@ public class GarageTests
         float rest = coin.localPosition.y;
         for (int round = 0; round < 2; round++)
         {
-            game.Run("tap Cars ShowGetCoin", "tap Cars ShowGetCoinSelf", "tap Cars ShowLevelFull x", "frames 30");
+            // The first round closes during the rise.
+            game.Run("tap Cars ShowGetCoin", "tap Cars ShowGetCoinSelf", "tap Cars ShowLevelFull x", "frames " + (1 + 30 * round));
             Assert.True(game.Active("Canvas/popups/getCoin"));
             Assert.False(game.Active("Canvas/popups/getCoinSelf"));
             Assert.False(game.Active("Canvas/popups/levelFull"));
-            game.Run("tap Cars OnClickNo");
+            game.Run("tap Cars OnClickNo", "frames 40");
             Assert.False(game.Active("Canvas/popups/getCoin"));
             Assert.Equal(rest, coin.localPosition.y, 3);
+            Assert.Equal(0f, coin.GetComponent<Image>().color.a);
         }
-        game.Run("tap Cars ShowGetPhysicalPower", "frames 30", "tap Cars OnClickNo");
+        Transform power = game.Find("Canvas/popups/getPhysicalPower").transform;
+        power.localPosition = new Vector3(0, -50, 0);
+        game.Run("tap Cars ShowGetPhysicalPower", "frames 40");
+        Assert.Equal(40f, power.localPosition.y, 3);
+        game.Run("tap Cars OnClickNo");
         Assert.False(game.Active("Canvas/popups/getPhysicalPower"));
+        Assert.Equal(-50f, power.localPosition.y, 3);
     }
 
     [Fact]
