@@ -18,7 +18,8 @@ public class Host
     {
         EngineLoop.Reset();
         Debug.Sink = line => Out.WriteLine(line);
-        Application.persistentDataPath = dataDir;
+        // The engine hands the game an existing persistentDataPath.
+        Application.persistentDataPath = Directory.CreateDirectory(dataDir).FullName;
         Scenes.Register();
         EngineLoop.LoadNow(int.TryParse(scene, out int index) ? index : (object)scene);
         EngineLoop.Frame();

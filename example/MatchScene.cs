@@ -60,7 +60,6 @@ public static partial class Scenes
         Transform settlement = UI("settlement", hud.transform, active: false).transform;
         Transform jieSuan = UI("jieSuan", settlement).transform;
         PlayerInfoUI info = hud.AddComponent<PlayerInfoUI>();
-        info.reset = UI("reset", hud.transform).transform;
         info.hpSlider = Slider("hpSlider", hud.transform, 0, 1);
         info.speed_slider = Slider("speedSlider", hud.transform, 0, 450).transform;
         info.settlement = settlement;
@@ -154,9 +153,6 @@ public static partial class Scenes
         Box(Obj("EnemyColCheck", car.transform, "EnemyColCheck"), new Vector3(3, 2, 5), true);
         EnemyAI ai = car.AddComponent<EnemyAI>();
         ai.Set("m_WheelColliders", wheels.cols).Set("m_WheelMeshes", wheels.meshes);
-        var effects = new WheelEffect[4];
-        for (int i = 0; i < 4; i++) effects[i] = wheels.cols[i].gameObject.AddComponent<WheelEffect>();
-        ai.Set("m_WheelEffects", effects);
         Effects(ai, car.transform);
         ai.rayPoints = RayPoints(car.transform, 2);
         ai.maskEludeBarrier = (1 << Barrier) | (1 << Wall) | (1 << Building);

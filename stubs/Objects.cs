@@ -57,7 +57,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {

@@ -86,7 +86,6 @@ namespace UnityEngine
                 catch (Exception) { return ""; }
             });
         }
-        public bool isDone => task.IsCompleted;
         /// <summary>A frame takes real time while a request is pending: waits up to 20 ms for it.</summary>
         internal bool WaitFrame() => task.Wait(20);
         public string text => task.IsCompleted ? task.Result : "";
@@ -109,8 +108,7 @@ namespace UnityEngine
 
     public class RenderTexture : Object
     {
-        public int width, height;
-        public RenderTexture(int width, int height) { this.width = width; this.height = height; }
+        public RenderTexture(int width, int height) { }
     }
 
     public static class Graphics
@@ -128,12 +126,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; name = shader ? shader.name : ""; }
-        public void SetColor(string property, Color value) => colors[property] = value;
-        public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.clear;
+        public void SetColor(string property, Color value) { }
         public void SetFloat(string property, float value) => floats[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out float f) ? f : 0f;
     }

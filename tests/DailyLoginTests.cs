@@ -64,8 +64,9 @@ public class DailyLoginTests
     public void J13_WithoutTheServerTheDeviceClockIsUsed()
     {
         using var game = Game.Garage();
-        Assert.Equal(DateTime.Now.Year, game.SaveInt("year"));
-        Assert.Equal(DateTime.Now.Day, game.SaveInt("preDay"));
+        DateTime today = DateTime.Now;
+        Assert.Equal(today.Year, game.SaveInt("year"));
+        Assert.Equal(today.Day, game.SaveInt("preDay"));
         Assert.Equal(1, game.SaveInt("hasContinueDays"));
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -61,10 +62,10 @@ public class MatchTests
     {
         using var game = Game.Match();
         Transform[] placed = game.Find("BarrierNote").transform.Cast<Transform>().Concat(Enemies(game)).ToArray();
-        int close = 0;
+        float nearest = float.MaxValue;
         for (int i = 0; i < placed.Length; i++)
             for (int j = i + 1; j < placed.Length; j++)
-                if (Vector3.Distance(placed[i].position, placed[j].position) < 2) close++;
-        Assert.True(close <= 2, close + " pairs overlap");
+                nearest = Math.Min(nearest, Vector3.Distance(placed[i].position, placed[j].position));
+        Assert.True(nearest > 12, "the nearest pair is " + nearest + " m apart");
     }
 }

@@ -8,7 +8,8 @@ public class StartTests
     [Fact]
     public void J1_FirstLaunchWritesTheDefaultSaveAndOpensTheHall()
     {
-        using var game = new Game();
+        // On a fresh machine the save folder does not exist yet.
+        using var game = new Game(prepare: d => Directory.Delete(d));
         var save = game.Save;
         Assert.Equal(6, save["cars"].Count);
         Assert.All(Enumerable.Range(0, 6), i => Assert.Equal("0", save["keyValuePairs"][i.ToString()]["hpLevel"].ToString()));
