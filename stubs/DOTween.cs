@@ -44,8 +44,7 @@ namespace DG.Tweening
                 doneLoops++;
                 if (loops != -1 && doneLoops >= loops)
                 {
-                    apply(Eased(ease, loopType == LoopType.Yoyo && doneLoops % 2 == 0 ? 0f : 1f));
-                    onComplete?.Invoke();
+                    Complete();
                     return false;
                 }
                 elapsed = duration > 0 ? elapsed - duration : 0;
@@ -57,7 +56,7 @@ namespace DG.Tweening
             return true;
         }
 
-        /// <summary>Jumps to the end value and runs OnComplete, as Complete does.</summary>
+        /// <summary>Jumps to the end value and runs OnComplete: after the last loop, or on DOKill(true).</summary>
         internal void Complete()
         {
             if (!begun) { begun = true; start?.Invoke(); }
