@@ -607,7 +607,6 @@ public class CarController : MonoBehaviour {
         TractionControl();
 
         CalculateRevs();
-        CalculateGearFactor();
         GearChanging();
 
     }

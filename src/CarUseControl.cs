@@ -27,7 +27,7 @@ public class CarUseControl : MonoBehaviour {
             GameObject destoryObj = MonoSingleton<ObjectPoolController>.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
             Transform weapons = transform.Find("weapons");
             int weaponsCount = weapons.childCount;
-            int havingWeapon = 0;
+            int havingWeapon = -1;
             // Finds the first active weapon child, or -1 if none is active. The wreck needs at
             // least as many weapon children as this car.
             for (int i = 0; i < weaponsCount; i++)

@@ -159,7 +159,7 @@ public class CreateBarrier : MonoBehaviour
 
             pos = i == 0 ? pos += goX : pos += goX + preGoX;
             
-            go.transform.position = new Vector3(pos, height, -extents.z - goZ + Random.Range(0, 10));
+            go.transform.position = new Vector3(pos, height, -extents.z + goZ + Random.Range(0, 10));
             go.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 2) == 0 ? 180 : 0, 0);
 
             preGoX = goX;
@@ -170,7 +170,7 @@ public class CreateBarrier : MonoBehaviour
 
         for (int i = 0; i < 200; i++)
         {
-            if (pos > extents.x - (goX / 2))
+            if (pos > extents.z - (goZ / 2))
                 break;
 
             GameObject go = GameObject.Instantiate(buildingsSide[UnityEngine.Random.Range(0, buildingsSide.Length)]);
@@ -193,7 +193,7 @@ public class CreateBarrier : MonoBehaviour
 
         for (int i = 0; i < 200; i++)
         {
-            if (pos > extents.x - (goX / 2))
+            if (pos > extents.z - (goZ / 2))
                 break;
 
             GameObject go = GameObject.Instantiate(buildingsSide[UnityEngine.Random.Range(0, buildingsSide.Length)]);

@@ -439,6 +439,7 @@ public class EnemyAI : MonoBehaviour
             if (target == null)
             {
                 Collider[] enemyColliderArray = Physics.OverlapSphere(transform.position, checkRadius, maskFollowUp);
+                targetsList.Clear();
                 for (int i = 0; i < enemyColliderArray.Length; i++)
                 {
                     // Only colliders ahead of the car, where the dot product is positive, and not
@@ -457,7 +458,7 @@ public class EnemyAI : MonoBehaviour
                         for (int i = 1; i < targetsList.Count; i++)
                         {
                             if (targetsList[i] == null)
-                                target = null;
+                                continue;
                             else
                             {
                                 float d = Vector3.Distance(transform.position, targetsList[i].transform.position);

@@ -390,10 +390,10 @@ public class EnemyBossAI : MonoBehaviour
                 break;
 
             case CarDriveType.RearWheelDrive:
-                m_WheelColliders[2].GetGroundHit(out wheelHit);
+                m_WheelColliders[8].GetGroundHit(out wheelHit);
                 AdjustTorque(wheelHit.forwardSlip);
 
-                m_WheelColliders[3].GetGroundHit(out wheelHit);
+                m_WheelColliders[9].GetGroundHit(out wheelHit);
                 AdjustTorque(wheelHit.forwardSlip);
                 break;
 
@@ -730,6 +730,7 @@ public class EnemyBossAI : MonoBehaviour
             {
                 //检查自身球形范围内，属于maskEnemyFollowUp层级的物体
                 Collider[] cols = Physics.OverlapSphere(transform.position, checkRadius, maskFollowUp);
+                targetsList.Clear();
 
                 //判断这些物体的位置是否在自身正方向上，是的话则加入列表中
                 for (int i = 0; i < cols.Length; i++)
@@ -757,7 +758,6 @@ public class EnemyBossAI : MonoBehaviour
                         {
                             if (targetsList[i] == null)
                             {
-                                target = null;
                                 continue;
                             }
                             float dis = Vector3.Distance(transform.position, targetsList[i].transform.position);

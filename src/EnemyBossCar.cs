@@ -143,6 +143,7 @@ public class EnemyBossCar : MonoBehaviour
             if (isAutoDie)
             {
                 ReduceHp(99);
+                isAutoDie = false;
             }
             startCaculate = false;
         }

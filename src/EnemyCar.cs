@@ -193,6 +193,7 @@ public class EnemyCar : MonoBehaviour
             if (isAutoDie)
             {
                 ReduceHp(99);
+                isAutoDie = false;
             }
             startCaculate = false;
         }

@@ -35,8 +35,9 @@ public class GetDateTime : MonoBehaviour
         //返回这个内容
         yield return www;
 
-        // An empty response falls back to the device clock.
-        if (www.text == "" || www.text.Trim() == "")
+        // An empty response, or one that holds no milliseconds after its first two characters,
+        // falls back to the device clock.
+        if (www.text == "" || www.text.Trim() == "" || www.text.Length < 2 || !double.TryParse(www.text.Substring(2), out _))
         {
             times[3] = System.DateTime.Now.Hour;
             times[2] = System.DateTime.Now.Year;

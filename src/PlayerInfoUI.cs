@@ -200,9 +200,11 @@ public class PlayerInfoUI : MonoBehaviour
         if (isBossDie)
         {
             // Adds 20 kills, which is worth 200 coins at settlement. The boss kill also marks the
-            // boss task, which is saved with the settlement.
+            // boss task, which is saved with the settlement, and clears the flag so that later
+            // kills, in this match or the next, score alone.
             killCount += 20;
             SeriData.isKillBoss = true;
+            isBossDie = false;
             Transform boss = transform.parent.Find("KillBoss");
             boss.DOLocalMoveX(Screen.width + boss.GetComponent<RectTransform>().sizeDelta.x, 10).SetEase(Ease.Linear);
         }

@@ -55,8 +55,8 @@ public class YouMen : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         if (!isUsed)
         {
-            // Refilling stops at 5 but may slightly overshoot on the last frame.
-            if (capacity < 5)
+            // Refilling stops at the starting capacity but may slightly overshoot on the last frame.
+            if (capacity < fallCapacity)
             {
                 // Refill per second is fallCapacity*replyOil/100, e.g. 5*20/100 = 1, so an empty
                 // bar is full in 5 s.

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 public class ToolCtl : MonoSingleton<ToolCtl>
 {
+    // Bodies whose mass was cut on trigger entry, so that only they are restored on exit.
+    private readonly HashSet<Rigidbody> reducedRigs = new HashSet<Rigidbody>();
     public void CreatHuoHua(Collision collision,Transform poolNote)
     {
         // Only the first contact point places the spark.
@@ -129,17 +132,18 @@ public class ToolCtl : MonoSingleton<ToolCtl>
             // Cutting mass by 20 for the overlap lets the faster car shove the heavier non-player
             // car; e.g. 1000 becomes 50. The player and "boss" keep full mass.
             otherRig.mass = Mathf.Round(otherRig.mass / 20);
+            reducedRigs.Add(otherRig);
         }
     }
     public void CarEachTriggerExit(Collider other, Rigidbody selfRig, Rigidbody otherRig)
     {
-        // Restores mass cut on trigger entry: 50 back to 1000. The 500 threshold matches the entry
-        // check, so a body whose own mass is under 500 is also multiplied by 20 here.
-        if (otherRig && otherRig.mass < 500)
+        // Restores mass cut on trigger entry: 50 back to 1000. Only a body cut on entry is
+        // restored, so one whose own mass is under 500 keeps it.
+        if (otherRig && reducedRigs.Remove(otherRig))
         {
             otherRig.mass = Mathf.Round(otherRig.mass *20);
         }
-        if (selfRig && selfRig.mass < 500)
+        if (selfRig && reducedRigs.Remove(selfRig))
         {
             selfRig.mass = Mathf.Round(selfRig.mass * 20);
         }

@@ -37,6 +37,9 @@ public class CombatTests
         Assert.NotEmpty(Pooled(game, "huohuaEffect"));
         game.Run("trigger exit " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck");
         Assert.Equal(1000f, body.mass);
+        body.mass = 400;
+        game.Run("trigger enter " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck", "trigger exit " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck");
+        Assert.Equal(400f, body.mass);
 
         int playerHp = game.Get<CarUseControl>(game.Car).HP;
         Crash(game, enemy, 0, 30);
@@ -105,7 +108,7 @@ public class CombatTests
     public void J18_EnemyBossCarDiesWhenLandingAfterALaunchAndScores()
     {
         using var game = Game.Match();
-        game.Find("boss").name = "mainBoss";
+        game.Run("collide enter " + game.Car + " boss", "collide exit " + game.Car + " boss", "collide enter Walls/Wall1 boss", "frames 1");
         GameObject boss = new GameObject("boss");
         boss.AddComponent<Rigidbody>().mass = 5000;
         boss.AddComponent<BoxCollider>();
@@ -115,9 +118,9 @@ public class CombatTests
         boss.transform.position = new Vector3(0, 10, 300);
         game.Run("frames 1", "trigger enter boss Ground", "frames 1");
         Assert.False(boss);
-        Assert.Single(Pooled(game, "boss_Destroyed"));
-        Assert.Equal(11, game.Find("EnemyNote").transform.childCount);
-        Assert.Equal("1", game.Kills);
+        Assert.Equal(2, Pooled(game, "boss_Destroyed").Length);
+        Assert.Equal(12, game.Find("EnemyNote").transform.childCount);
+        Assert.Equal("22", game.Kills);
     }
 
     [Fact]

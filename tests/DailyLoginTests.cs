@@ -11,7 +11,7 @@ public class DailyLoginTests
 {
     static readonly DateTime Now = new DateTime(2030, 3, 10, 15, 0, 0);
 
-    static Game At(DateTime at, Action<JsonData> edit)
+    static Game At(DateTime at, Action<JsonData> edit, string answer = null)
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -25,7 +25,7 @@ public class DailyLoginTests
         Task.Run(() =>
         {
             HttpListenerContext ctx = listener.GetContext();
-            byte[] body = Encoding.ASCII.GetBytes("0=" + ms);
+            byte[] body = Encoding.ASCII.GetBytes(answer ?? "0=" + ms);
             ctx.Response.OutputStream.Write(body, 0, body.Length);
             ctx.Response.Close();
             served.SetResult();
@@ -68,6 +68,9 @@ public class DailyLoginTests
         Assert.Equal(today.Year, game.SaveInt("year"));
         Assert.Equal(today.Day, game.SaveInt("preDay"));
         Assert.Equal(1, game.SaveInt("hasContinueDays"));
+        using var portal = At(Now, null, "<html>sign in</html>");
+        Assert.Equal(today.Year, portal.SaveInt("year"));
+        Assert.Equal(1, portal.SaveInt("hasContinueDays"));
     }
 
     [Fact]

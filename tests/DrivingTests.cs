@@ -87,6 +87,21 @@ public class DrivingTests
     }
 
     [Fact]
+    public void J17_AnEnemyWhoseTargetIsDestroyedChasesTheNextOne()
+    {
+        using var game = Game.Match();
+        Transform enemy = Beside(game, game.Find("EnemyNote").transform.GetChild(0));
+        EnemyAI ai = enemy.GetComponent<EnemyAI>();
+        typeof(EnemyAI).GetField("EnemyAIWay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ai, 0);
+        Transform nearer = game.Find("EnemyNote").transform.GetChild(1);
+        nearer.position = enemy.position + enemy.forward * 15;
+        game.Until(() => ai.target == nearer.GetComponent<Collider>());
+        Object.Destroy(nearer.gameObject);
+        game.Run("frames 150");
+        Assert.True(AngleToPlayer(game, enemy) < 5f, "enemy " + AngleToPlayer(game, enemy));
+    }
+
+    [Fact]
     public void J17_ABarrierAheadMakesAnEnemyBackAndSwerve()
     {
         using var game = Game.Match();

@@ -58,6 +58,25 @@ public class MatchTests
     }
 
     [Fact]
+    public void J15_EachSideWallStopsAtTheGroundsEndAlongZ()
+    {
+        using var game = Game.Match();
+        Transform note = game.Find("BuildingsNote").transform;
+        for (int call = 0; call < 5; call++)
+        {
+            int from = note.childCount;
+            game.Run("tap CreateBarrier CreateBuildingsSide");
+            Transform[] sides = note.Cast<Transform>().Skip(from).Where(t => Mathf.Round(t.eulerAngles.y) % 180 == 90).ToArray();
+            foreach (var wall in sides.GroupBy(t => t.position.x < 0))
+            {
+                // Every piece that another follows ends within the ground's z extent (500 less 50).
+                Transform[] along = wall.OrderBy(t => t.position.z).ToArray();
+                Assert.All(along.SkipLast(1), t => Assert.True(t.position.z + t.GetComponent<BoxCollider>().size.x / 2 <= 450, "piece at z " + t.position.z));
+            }
+        }
+    }
+
+    [Fact]
     public void J15_EnemiesAreSpreadClearOfEachOther()
     {
         using var game = Game.Match();
