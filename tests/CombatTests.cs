@@ -17,6 +17,9 @@ public class CombatTests
         game.Run("trigger enter " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck", "collide enter " + game.Car + " " + PathOf(enemy));
     }
 
+    /// <summary>The player touches the scene's boss, then it hits a wall.</summary>
+    static void KillBoss(Game game) => game.Run("collide enter " + game.Car + " boss", "collide exit " + game.Car + " boss", "collide enter Walls/Wall1 boss", "frames 1");
+
     [Fact]
     public void J18_TheFasterCarPushesAndTheSlowerTakesDamage()
     {
@@ -25,9 +28,10 @@ public class CombatTests
         EnemyCar health = enemy.GetComponent<EnemyCar>();
         int hp = health.HP;
         Rigidbody body = enemy.GetComponent<Rigidbody>();
+        string checks = game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck";
         body.velocity = Vector3.zero;
         game.Get<Rigidbody>(game.Car).velocity = new Vector3(0, 0, 20);
-        game.Run("trigger enter " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck");
+        game.Run("trigger enter " + checks);
         Assert.Equal(50f, body.mass);
         body.velocity = Vector3.zero;
         game.Run("collide enter " + game.Car + " " + PathOf(enemy));
@@ -35,10 +39,10 @@ public class CombatTests
         Assert.True(body.velocity.magnitude > 1f);
         Assert.NotEmpty(Pooled(game, "ZhuangJiObj"));
         Assert.NotEmpty(Pooled(game, "huohuaEffect"));
-        game.Run("trigger exit " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck");
+        game.Run("trigger exit " + checks);
         Assert.Equal(1000f, body.mass);
         body.mass = 400;
-        game.Run("trigger enter " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck", "trigger exit " + game.Car + "/PlayerColCheck " + PathOf(enemy) + "/EnemyColCheck");
+        game.Run("trigger enter " + checks, "trigger exit " + checks);
         Assert.Equal(400f, body.mass);
 
         int playerHp = game.Get<CarUseControl>(game.Car).HP;
@@ -91,7 +95,7 @@ public class CombatTests
     public void J18_TheBossKillIsWorthTwentyMoreAndItsTask()
     {
         using var game = Game.Match();
-        game.Run("collide enter " + game.Car + " boss", "collide exit " + game.Car + " boss", "collide enter Walls/Wall1 boss", "frames 1");
+        KillBoss(game);
         Assert.False(game.Find("boss"));
         Assert.Single(Pooled(game, "boss_Destroyed"));
         Assert.Equal("21", game.Kills);
@@ -108,7 +112,7 @@ public class CombatTests
     public void J18_EnemyBossCarDiesWhenLandingAfterALaunchAndScores()
     {
         using var game = Game.Match();
-        game.Run("collide enter " + game.Car + " boss", "collide exit " + game.Car + " boss", "collide enter Walls/Wall1 boss", "frames 1");
+        KillBoss(game);
         GameObject boss = new GameObject("boss");
         boss.AddComponent<Rigidbody>().mass = 5000;
         boss.AddComponent<BoxCollider>();
