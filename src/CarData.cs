@@ -6,7 +6,7 @@ using LitJson;
 
 /// <summary>
 /// Garage screen controller. Its direct children are the cars in order: child index equals carId,
-/// and each child's name parses to the same index used for save.ca and the save keys, so reordering
+/// and each child's name parses to the same index used for save.cars and the save keys, so reordering
 /// children breaks every lookup.
 /// </summary>
 public class CarData : MonoBehaviour
@@ -119,7 +119,7 @@ public class CarData : MonoBehaviour
         // Must run after OnSureCar, which overwrites carId with the saved selection; reading the
         // child earlier would pick the inspector default car.
         selectCar =  transform.GetChild(carId); //首次开开始游戏时默认的小车
-        // save.ca supplies the static per-car base and max stats; it must exist before
+        // save.cars supplies the static per-car base and max stats; it must exist before
         // MuchCarProperty, IsHideButton and UnLockCar index into it.
         save=new Save();
         save.InitData();
@@ -293,30 +293,30 @@ public class CarData : MonoBehaviour
     {
         // The red sliders show the car's base stats; the green sliders show base plus purchased
         // levels.
-        baseHp_red.value = save.ca[int.Parse(selectCar.name)].hpBase;
-        baseSpeed_red.value = save.ca[int.Parse(selectCar.name)].speedBase;
-        baseAspeed_red.value = save.ca[int.Parse(selectCar.name)].aSpeedBase;
-        baseWeight_red.value = save.ca[int.Parse(selectCar.name)].weightBase;
-        baseContro_red.value = save.ca[int.Parse(selectCar.name)].controBase;
+        baseHp_red.value = save.cars[int.Parse(selectCar.name)].hpBase;
+        baseSpeed_red.value = save.cars[int.Parse(selectCar.name)].speedBase;
+        baseAspeed_red.value = save.cars[int.Parse(selectCar.name)].aSpeedBase;
+        baseWeight_red.value = save.cars[int.Parse(selectCar.name)].weightBase;
+        baseContro_red.value = save.cars[int.Parse(selectCar.name)].controBase;
         //****************处理武器方向app的界面显示*************************
         baseDefense.value = 8;
-        // Attack indexes save.ca by carId while other stats use selectCar.name; both rely on child
+        // Attack indexes save.cars by carId while other stats use selectCar.name; both rely on child
         // name equalling child index.
-        baseAtk.value =save.ca[carId].atk;
+        baseAtk.value =save.cars[carId].atk;
         JsonData saveData=DataManager.Instance.ToJsonData();
         // HP green value = level + base + current weapon's hp bonus. Example: level 20, base 100,
         // weapon +10 gives 130.
         levelHp_green.value = 
-            int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+save.ca[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]));
-        levelSpeed_green.value = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+save.ca[int.Parse(selectCar.name)].speedBase;
-        levelAspeed_green.value=int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.ca[int.Parse(selectCar.name)].aSpeedBase; 
+            int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+save.cars[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]));
+        levelSpeed_green.value = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+save.cars[int.Parse(selectCar.name)].speedBase;
+        levelAspeed_green.value=int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.cars[int.Parse(selectCar.name)].aSpeedBase; 
         // "weihtLevel" is the key actually stored in the save; the spelling must match across all
         // readers and writers.
-        levelWeight_green.value=int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.ca[int.Parse(selectCar.name)].weightBase;
-        levelContro_green.value = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+save.ca[int.Parse(selectCar.name)].controBase;
+        levelWeight_green.value=int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.cars[int.Parse(selectCar.name)].weightBase;
+        levelContro_green.value = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+save.cars[int.Parse(selectCar.name)].controBase;
         
         weaponDefense.value =8+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["defense"]));
-        weaponAtk.value = save.ca[carId].atk+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["atk"]));
+        weaponAtk.value = save.cars[carId].atk+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["atk"]));
 
     }
     /// <summary>
@@ -327,25 +327,25 @@ public class CarData : MonoBehaviour
         //将初始属性的值赋给文本类
         JsonData saveData=DataManager.Instance.ToJsonData();
         hp_current.text = 
-            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+save.ca[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]))).ToString();
+            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+save.cars[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]))).ToString();
 
         speed_current.text = 
-            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+save.ca[int.Parse(selectCar.name)].speedBase).ToString();
+            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+save.cars[int.Parse(selectCar.name)].speedBase).ToString();
 
         // Acceleration is shown as 50 divided by (level + base). Example: 10 shows 5. A sum of 0
         // would show Infinity.
         aSpeed_current.text = 
-            (50d/(int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.ca[int.Parse(selectCar.name)].aSpeedBase)).ToString();
+            (50d/(int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.cars[int.Parse(selectCar.name)].aSpeedBase)).ToString();
 
         weight_current.text = 
-            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.ca[int.Parse(selectCar.name)].weightBase).ToString();
+            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.cars[int.Parse(selectCar.name)].weightBase).ToString();
 
         contro_current.text = 
-            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+save.ca[int.Parse(selectCar.name)].controBase).ToString();
+            (int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+save.cars[int.Parse(selectCar.name)].controBase).ToString();
         //武器属性*************
         defense.text =(8+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["defense"]))).ToString();
         //攻击力=技能的攻击力+武器的攻击力
-        atk.text = (save.ca[carId].atk+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["atk"]))).ToString();
+        atk.text = (save.cars[carId].atk+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["atk"]))).ToString();
 
     }
     /// <summary>
@@ -356,32 +356,32 @@ public class CarData : MonoBehaviour
         JsonData saveData=DataManager.Instance.ToJsonData();
         
         //当前属性+等级的属性 如果其2个属性进行比较的话，必须等级的属性满了再比较，目前解决方案 当前属性+等级属性
-        int hp_current =int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+ save.ca[int.Parse(selectCar.name)].hpBase;
+        int hp_current =int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"]))+ save.cars[int.Parse(selectCar.name)].hpBase;
         //HP最大属性
-        int hp_max = save.ca[int.Parse(selectCar.name)].hp;
+        int hp_max = save.cars[int.Parse(selectCar.name)].hp;
 
-        // Each upgrade button hides once level + base reaches that stat's max in save.ca.
+        // Each upgrade button hides once level + base reaches that stat's max in save.cars.
         hp_button.SetActive(!(hp_current >= hp_max));
         
         //同理请同
-        double speed_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+ save.ca[int.Parse(selectCar.name)].speedBase;
+        double speed_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"]))+ save.cars[int.Parse(selectCar.name)].speedBase;
         
-        double speed_max = save.ca[int.Parse(selectCar.name)].speed;
+        double speed_max = save.cars[int.Parse(selectCar.name)].speed;
         speed_button.SetActive(!(speed_current >= speed_max));
         
-        double aSpeed_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+ save.ca[int.Parse(selectCar.name)].aSpeedBase;
+        double aSpeed_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+ save.cars[int.Parse(selectCar.name)].aSpeedBase;
         
-        double aSpeed_max = save.ca[int.Parse(selectCar.name)].aSpeed;
+        double aSpeed_max = save.cars[int.Parse(selectCar.name)].aSpeed;
         aSpeed_button.SetActive(!(aSpeed_current >= aSpeed_max));
         
-        double weight_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+ save.ca[int.Parse(selectCar.name)].weightBase;
+        double weight_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"]))+ save.cars[int.Parse(selectCar.name)].weightBase;
         
-        double weight_max = save.ca[int.Parse(selectCar.name)].weight;
+        double weight_max = save.cars[int.Parse(selectCar.name)].weight;
         weight_button.SetActive(!(weight_current>= weight_max));
         
-        double contro_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+ save.ca[int.Parse(selectCar.name)].controBase;
+        double contro_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"]))+ save.cars[int.Parse(selectCar.name)].controBase;
         
-        double contro_max = save.ca[int.Parse(selectCar.name)].contro;
+        double contro_max = save.cars[int.Parse(selectCar.name)].contro;
         contro_button.SetActive(!(contro_current >= contro_max));
     }
     /// <summary>
@@ -397,8 +397,8 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        int hp_current =int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"])) + save.ca[int.Parse(selectCar.name)].hpBase;
-        int hp_max = save.ca[int.Parse(selectCar.name)].hp;
+        int hp_current =int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["hpLevel"])) + save.cars[int.Parse(selectCar.name)].hpBase;
+        int hp_max = save.cars[int.Parse(selectCar.name)].hp;
         // An upgrade needs the stat below max and at least 100 coins. Coins are checked from the
         // save, and ReduceCoin re-reads the save before subtracting.
         if (hp_current<hp_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
@@ -412,7 +412,7 @@ public class CarData : MonoBehaviour
             JsonData exchange = DataManager.Instance.ToJsonData();
             // The weapon bonus comes from saveData read before the save; only the level comes from
             // the refreshed data.
-            levelHp_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["hpLevel"]))+save.ca[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]));
+            levelHp_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["hpLevel"]))+save.cars[int.Parse(selectCar.name)].hpBase+int.Parse(JsonMapper.ToJson(saveData["weaponPro"][weaponIndex.ToString()]["hp"]));
 
             this.hp_current.text = levelHp_green.value.ToString();
             // Uses the value from before this tap plus the step, so the button hides on the tap
@@ -443,15 +443,15 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        double speed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"])) + save.ca[int.Parse(selectCar.name)].speedBase;;
-        double speed_max = save.ca[int.Parse(selectCar.name)].speed;
+        double speed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"])) + save.cars[int.Parse(selectCar.name)].speedBase;;
+        double speed_max = save.cars[int.Parse(selectCar.name)].speed;
         if (speed_current<speed_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
         {
             ReduceCoin(100);
             SeriData.keyValuePairs[selectCar.name].speedLevel = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"])) + addSpeed;
             DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
             JsonData exchange = DataManager.Instance.ToJsonData();
-            levelSpeed_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["speedLevel"]))+save.ca[int.Parse(selectCar.name)].speedBase;
+            levelSpeed_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["speedLevel"]))+save.cars[int.Parse(selectCar.name)].speedBase;
             this.speed_current.text = levelSpeed_green.value.ToString();
             // Same hide rule as HP: the pre-upgrade value plus the step is compared with max.
             if ((speed_current + addSpeed) >= speed_max)
@@ -478,15 +478,15 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        double aSpeed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"])) + save.ca[int.Parse(selectCar.name)].aSpeedBase;
-        double aSpeed_max = save.ca[int.Parse(selectCar.name)].aSpeed;
+        double aSpeed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"])) + save.cars[int.Parse(selectCar.name)].aSpeedBase;
+        double aSpeed_max = save.cars[int.Parse(selectCar.name)].aSpeed;
         if (aSpeed_current<aSpeed_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
         {
             ReduceCoin(100);
             SeriData.keyValuePairs[selectCar.name].aSpeedLevel = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["aSpeedLevel"])) + addAspeed;
             DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
             JsonData exchange = DataManager.Instance.ToJsonData();
-            levelAspeed_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.ca[int.Parse(selectCar.name)].aSpeedBase;
+            levelAspeed_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["aSpeedLevel"]))+save.cars[int.Parse(selectCar.name)].aSpeedBase;
             // Kept consistent with MuchCarCurrentText: acceleration is shown as 50 / (level +
             // base).
             this.aSpeed_current.text = (50/levelAspeed_green.value).ToString();
@@ -514,15 +514,15 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        double weight_current= float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"])) + save.ca[int.Parse(selectCar.name)].weightBase;
-        double weight_max = save.ca[int.Parse(selectCar.name)].weight;
+        double weight_current= float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"])) + save.cars[int.Parse(selectCar.name)].weightBase;
+        double weight_max = save.cars[int.Parse(selectCar.name)].weight;
         if (weight_current<weight_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
         {
             ReduceCoin(100);
             SeriData.keyValuePairs[selectCar.name].weihtLevel = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["weihtLevel"])) + addWeight;
             DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
             JsonData exchange = DataManager.Instance.ToJsonData();
-            levelWeight_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.ca[int.Parse(selectCar.name)].weightBase;
+            levelWeight_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["weihtLevel"]))+save.cars[int.Parse(selectCar.name)].weightBase;
             this.weight_current.text = levelWeight_green.value.ToString();
             if ((weight_current + addWeight) >= weight_max)
             {
@@ -548,15 +548,15 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        double contro_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"])) + save.ca[int.Parse(selectCar.name)].controBase;
-        double contro_max = save.ca[int.Parse(selectCar.name)].contro;
+        double contro_current = float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"])) + save.cars[int.Parse(selectCar.name)].controBase;
+        double contro_max = save.cars[int.Parse(selectCar.name)].contro;
         if (contro_current<contro_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
         {
             ReduceCoin(100);
             SeriData.keyValuePairs[selectCar.name].controLevel = int.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["controLevel"])) + addContro;
             DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
             JsonData exchange = DataManager.Instance.ToJsonData();
-            levelContro_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["controLevel"]))+save.ca[int.Parse(selectCar.name)].controBase;
+            levelContro_green.value = int.Parse(JsonMapper.ToJson(exchange["keyValuePairs"][selectCar.name]["controLevel"]))+save.cars[int.Parse(selectCar.name)].controBase;
             this.contro_current.text = levelContro_green.value.ToString();
             if ((contro_current + addContro) >= contro_max)
             {
@@ -700,16 +700,16 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData load = DataManager.Instance.ToJsonData();
-        if (int.Parse(JsonMapper.ToJson(load["coin"]))>= save.ca[int.Parse(selectCar.name)].unlockPrice)
+        if (int.Parse(JsonMapper.ToJson(load["coin"]))>= save.cars[int.Parse(selectCar.name)].unlockPrice)
         {
             // This coin write is overwritten right away: ReduceCoin subtracts the price from the
             // persisted value, and its save also stores isUse and maxLockNum.
-            SeriData.coin = int.Parse(JsonMapper.ToJson((load["coin"]))) - save.ca[int.Parse(selectCar.name)].unlockPrice;
+            SeriData.coin = int.Parse(JsonMapper.ToJson((load["coin"]))) - save.cars[int.Parse(selectCar.name)].unlockPrice;
             SeriData.isUse[selectCar.name] = true;
             // maxLockNum is the index of the newest unlocked car, which GetAllLevel checks next
             // time.
             SeriData.maxLockNum = int.Parse(selectCar.name);
-            ReduceCoin(save.ca[int.Parse(selectCar.name)].unlockPrice);
+            ReduceCoin(save.cars[int.Parse(selectCar.name)].unlockPrice);
             ShowSureOrUnlock();
         }
         else

@@ -3,18 +3,18 @@ using UnityEngine;
 
 /// <summary>
 /// Builds the default save: six cars, their upgrade levels, weapons, weapon stats and tasks. The
-/// same car table is added to both ca and SeriData.cars, so a change has to be made in both.
+/// same car table is added to both cars and SeriData.cars, so a change has to be made in both.
 /// </summary>
 public class Save
 {
-    public List<Car> ca = new List<Car>();
+    public List<Car> cars = new List<Car>();
     
     //初始化辆汽车数据
     public void InitData()
     {
         // id equals the list index. PlayerInfoUI looks cars up by their sibling index in the
         // scene. For every car the plain stats are higher than the matching Base stats.
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             //id
             id = 0,
@@ -42,7 +42,7 @@ public class Save
             atk = 1,
             unlockPrice = 0
         });
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             id = 1,
             hp = 23,
@@ -58,7 +58,7 @@ public class Save
             atk = 1,
             unlockPrice = 300
         });
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             id = 2,
             hp = 25,
@@ -74,7 +74,7 @@ public class Save
             atk = 2,
             unlockPrice = 500
         });
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             id = 3,
             hp = 27,
@@ -90,7 +90,7 @@ public class Save
             atk = 2,
             unlockPrice = 600
         });
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             id = 4,
             hp = 50,
@@ -106,7 +106,7 @@ public class Save
             atk = 2,
             unlockPrice = 800
         });
-        ca.Add(new Car()
+        cars.Add(new Car()
         {
             id = 5,
             hp = 35,

@@ -69,10 +69,10 @@ public class LibraryTests
         using var game = new Game();
         var save = new Save();
         save.InitData();
-        Assert.Equal(6, save.ca.Count);
-        Assert.Equal(Enumerable.Range(0, 6), save.ca.Select(c => c.id));
-        Assert.All(save.ca, c => Assert.True(c.hp > c.hpBase && c.speed > c.speedBase && c.weight > c.weightBase));
-        Assert.Equal(new[] { 0, 300, 500, 600, 800, 1000 }, save.ca.Select(c => c.unlockPrice));
+        Assert.Equal(6, save.cars.Count);
+        Assert.Equal(Enumerable.Range(0, 6), save.cars.Select(c => c.id));
+        Assert.All(save.cars, c => Assert.True(c.hp > c.hpBase && c.speed > c.speedBase && c.weight > c.weightBase));
+        Assert.Equal(new[] { 0, 300, 500, 600, 800, 1000 }, save.cars.Select(c => c.unlockPrice));
         Assert.Equal(600, SeriData.isWeapon["5"].price4);
         Assert.Equal(-5, SeriData.weaponPro["4"].hp);
         Assert.True(SeriData.isUse["0"]);
