@@ -24,7 +24,7 @@ public class CarUseControl : MonoBehaviour {
             transform.gameObject.SetActive(false);
             // The wreck key comes from this object's name, so a pooled prefab named
             // "Enemy/<name>_Destroyed" must exist.
-            GameObject destoryObj = MonoSingleton<ObjectPoolController>.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
+            GameObject wreck = MonoSingleton<ObjectPoolController>.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
             Transform weapons = transform.Find("weapons");
             int weaponsCount = weapons.childCount;
             int havingWeapon = -1;
@@ -41,16 +41,16 @@ public class CarUseControl : MonoBehaviour {
             }
             for (int i = 0; i < weaponsCount; i++)
             {
-                destoryObj.transform.Find("weapons").GetChild(i).gameObject.SetActive(false);
+                wreck.transform.Find("weapons").GetChild(i).gameObject.SetActive(false);
             }
             if (havingWeapon != -1)
             {
-                destoryObj.transform.Find("weapons").GetChild(havingWeapon).gameObject.SetActive(true);
+                wreck.transform.Find("weapons").GetChild(havingWeapon).gameObject.SetActive(true);
             }
             
-            destoryObj.transform.SetParent(poolNote);
-            destoryObj.transform.position = transform.position;
-            destoryObj.transform.rotation = transform.rotation;
+            wreck.transform.SetParent(poolNote);
+            wreck.transform.position = transform.position;
+            wreck.transform.rotation = transform.rotation;
 
             GameObject explosion = MonoSingleton<ObjectPoolController>.Instance.Spawn("FPX/Explosion_Large");
             explosion.transform.SetParent(poolNote);

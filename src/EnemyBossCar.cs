@@ -43,16 +43,16 @@ public class EnemyBossCar : MonoBehaviour
         if (HP <= 0 && !isDie)
         {
             //生成损坏车体
-            GameObject go = ObjectPoolController.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
+            GameObject wreck = ObjectPoolController.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
             // The wreck prefab path is built from this object's name, so the pool needs
             // "<name>_Destroyed" under Enemy.
-            go.transform.SetParent(poolNote);
-            go.transform.position = transform.position;
-            go.transform.rotation = transform.rotation;
+            wreck.transform.SetParent(poolNote);
+            wreck.transform.position = transform.position;
+            wreck.transform.rotation = transform.rotation;
 
-            GameObject go1 = ObjectPoolController.Instance.Spawn("FPX/Explosion_Large");
-            go1.transform.SetParent(poolNote);
-            go1.transform.position = transform.position;
+            GameObject explosion = ObjectPoolController.Instance.Spawn("FPX/Explosion_Large");
+            explosion.transform.SetParent(poolNote);
+            explosion.transform.position = transform.position;
 
             //玩家加分
             EventCenter.Broadcast(EType.AddOneEnemy);

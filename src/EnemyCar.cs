@@ -69,8 +69,7 @@ public class EnemyCar : MonoBehaviour
         // isDie lets this run only once. HP can end below zero, so the check is <= 0.
         if(HP <= 0 && !isDie)
         {
-            GameObject destoryObj;
-            destoryObj = MonoSingleton<ObjectPoolController>.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
+            GameObject wreck = MonoSingleton<ObjectPoolController>.Instance.Spawn("Enemy/" + transform.name + "_Destroyed");
 
             if (!isBoss)
             {
@@ -78,18 +77,18 @@ public class EnemyCar : MonoBehaviour
                 // switched off before the rolled one is shown.
                 for(int i = 0; i < 5; i++)
                 {
-                    destoryObj.transform.Find("weapons").GetChild(i).gameObject.SetActive(false);
+                    wreck.transform.Find("weapons").GetChild(i).gameObject.SetActive(false);
                 }
-                destoryObj.transform.Find("weapons").GetChild(weaponIndex).gameObject.SetActive(true);               
+                wreck.transform.Find("weapons").GetChild(weaponIndex).gameObject.SetActive(true);               
             }
 
-            destoryObj.transform.SetParent(poolNote);
-            destoryObj.transform.position = transform.position;
-            destoryObj.transform.rotation = transform.rotation;
+            wreck.transform.SetParent(poolNote);
+            wreck.transform.position = transform.position;
+            wreck.transform.rotation = transform.rotation;
 
-            GameObject destroyObj2 = MonoSingleton<ObjectPoolController>.Instance.Spawn("FPX/Explosion_Large");
-            destroyObj2.transform.SetParent(poolNote);
-            destroyObj2.transform.position = transform.position;
+            GameObject explosion = MonoSingleton<ObjectPoolController>.Instance.Spawn("FPX/Explosion_Large");
+            explosion.transform.SetParent(poolNote);
+            explosion.transform.position = transform.position;
 
             EventCenter.Broadcast(EType.AddOneEnemy);
 
@@ -105,7 +104,7 @@ public class EnemyCar : MonoBehaviour
                     PlayerInfoUI.isBossDie = false;
                 }
 
-                if (this.transform.name == "boss")
+                if (transform.name == "boss")
                 {
                     PlayerInfoUI.isBossDie = true;
                 }
