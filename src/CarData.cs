@@ -443,7 +443,7 @@ public class CarData : MonoBehaviour
             return;
         }
         JsonData saveData=DataManager.Instance.ToJsonData();
-        double speed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"])) + save.cars[int.Parse(selectCar.name)].speedBase;;
+        double speed_current =float.Parse(JsonMapper.ToJson(saveData["keyValuePairs"][selectCar.name]["speedLevel"])) + save.cars[int.Parse(selectCar.name)].speedBase;
         double speed_max = save.cars[int.Parse(selectCar.name)].speed;
         if (speed_current<speed_max&& int.Parse(JsonMapper.ToJson(saveData["coin"]))>=100)
         {

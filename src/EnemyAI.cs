@@ -173,9 +173,9 @@ public class EnemyAI : MonoBehaviour
         // 2000. TractionControl then raises or lowers it from slip.
         m_CurrentTorque = m_FullTorqueOverAllWheels - (m_TractionControl * m_FullTorqueOverAllWheels);
 
-        m_OriginalStartSize = new float[(particle.Length)];
-        m_OriginalLifetime = new float[(particle.Length)];
-        m_OriginalStartColor = new Color[(particle.Length)];
+        m_OriginalStartSize = new float[particle.Length];
+        m_OriginalLifetime = new float[particle.Length];
+        m_OriginalStartColor = new Color[particle.Length];
 
         for (int i = 0; i < particle.Length; i++)
         {

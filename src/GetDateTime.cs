@@ -50,9 +50,7 @@ public class GetDateTime : MonoBehaviour
         else
         {
             string str = www.text.Substring(2);
-            System.DateTime dt = System.DateTime.MinValue;
-            dt = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(Convert.ToDouble(str));
-            str = dt.ToString();
+            System.DateTime dt = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(Convert.ToDouble(str));
             times[3] = dt.Hour;
             times[2] = dt.Year;
             times[1] = dt.Month;
@@ -73,7 +71,7 @@ public class GetDateTime : MonoBehaviour
     public void CheckTime()
     {
         //上一次退出游戏时间
-        int hour = int.Parse(JsonMapper.ToJson(DataManager.Instance.ToJsonData()["hour"])); ;
+        int hour = int.Parse(JsonMapper.ToJson(DataManager.Instance.ToJsonData()["hour"]));
 
         int day = int.Parse(JsonMapper.ToJson(DataManager.Instance.ToJsonData()["day"]));
         int month = int.Parse(JsonMapper.ToJson(DataManager.Instance.ToJsonData()["month"]));
@@ -121,9 +119,9 @@ public class GetDateTime : MonoBehaviour
         }
 
         JsonData jsondata = DataManager.Instance.ToJsonData();
-        int preDay = int.Parse(JsonMapper.ToJson(jsondata["preDay"])); ;
-        int preMonth = int.Parse(JsonMapper.ToJson(jsondata["preMonth"])); ;
-        int preYear = int.Parse(JsonMapper.ToJson(jsondata["preYear"])); ;
+        int preDay = int.Parse(JsonMapper.ToJson(jsondata["preDay"]));
+        int preMonth = int.Parse(JsonMapper.ToJson(jsondata["preMonth"]));
+        int preYear = int.Parse(JsonMapper.ToJson(jsondata["preYear"]));
 
         //上次登录日期
         DateTime pre = Convert.ToDateTime(preYear + "-" + preMonth + "-" + preDay);
@@ -190,7 +188,6 @@ public class GetDateTime : MonoBehaviour
     public void WriteCount()
     {
         SeriData.adCount = 5;
-        int preEnergy = int.Parse(JsonMapper.ToJson(DataManager.Instance.ToJsonData()["physicalPower"]));
         SeriData.physicalPower = 10;
         DataManager.Instance.SaveJsonString(DataManager.Instance.SeriDataToString());
         physicalPower.text = JsonMapper.ToJson(DataManager.Instance.ToJsonData()["physicalPower"]);
