@@ -100,7 +100,7 @@ public class CarController : MonoBehaviour {
     public AudioSource sourceDanQi;//氮气段的音源
     private Transform skid2;
     private Transform skid3;
-    private bool isAttactkWall = false;
+    private bool isAttackWall = false;
     private CarUseControl useControl;
     public int atk;//玩家当前的攻击力
     private float originalSpeed;
@@ -180,8 +180,8 @@ public class CarController : MonoBehaviour {
                 isStop = true;
             }
         }
-        // Walls hurt only while isAttactkWall is set, and each hit costs 99 HP.
-        if (collision.transform.CompareTag("Wall")&&isAttactkWall)
+        // Walls hurt only while isAttackWall is set, and each hit costs 99 HP.
+        if (collision.transform.CompareTag("Wall")&&isAttackWall)
         {
             useControl.ReduceHp(99);
         }
@@ -205,9 +205,9 @@ public class CarController : MonoBehaviour {
         }
         // The flag latches on entering the wall trigger and clears on exit. So the speed when
         // entering the zone decides the damage, not the speed at impact.
-        if (other.CompareTag("Wall")&&CurrentSpeed>=150f && !isAttactkWall)
+        if (other.CompareTag("Wall")&&CurrentSpeed>=150f && !isAttackWall)
         {
-            isAttactkWall = true;
+            isAttackWall = true;
         }
     }
     private void OnTriggerExit(Collider other) {
@@ -216,9 +216,9 @@ public class CarController : MonoBehaviour {
             Rigidbody enemyRig = other.transform.parent.GetComponent<Rigidbody>();
             MonoSingleton<ToolCtl>.Instance.CarEachTriggerExit(other, m_Rigidbody, enemyRig);
         }
-        if (other.CompareTag("Wall")&&isAttactkWall)
+        if (other.CompareTag("Wall")&&isAttackWall)
         {
-            isAttactkWall =false;
+            isAttackWall =false;
         }
     }
     /// <summary>
@@ -251,23 +251,23 @@ public class CarController : MonoBehaviour {
     }
     private void TrailFire()
     {
-        float sppedRate;
+        float speedRate;
         // Flame scale rises with speed and saturates at 80 km/h. At 40 km/h the lifetime, size and
         // colour (alpha included) are all halved.
         if(CurrentSpeed > 80)
         {
-            sppedRate = 1;
+            speedRate = 1;
         }
         else
         {
-            sppedRate = CurrentSpeed/80;
+            speedRate = CurrentSpeed/80;
         }
         for (int i = 0; i < particle.Length; i++)
         {
             ParticleSystem.MainModule main = particle[i].main;
-            main.startLifetime = m_OriginalLifetime[i] * sppedRate;
-            main.startSize = m_OriginalStartSize[i] * sppedRate;
-            main.startColor = m_OriginalStartColor[i] * sppedRate;
+            main.startLifetime = m_OriginalLifetime[i] * speedRate;
+            main.startSize = m_OriginalStartSize[i] * speedRate;
+            main.startColor = m_OriginalStartColor[i] * speedRate;
         }
     }
     private bool isFirst=false;

@@ -89,7 +89,7 @@ public class EnemyAI : MonoBehaviour
 
     #region Determine skid color 
     private bool isAddOil;
-    private bool isClossOil;
+    private bool isCloseOil;
     #endregion
 
     #region Detect collision and immediately adjust the driving direction.
@@ -293,7 +293,7 @@ public class EnemyAI : MonoBehaviour
         {
             // The ray reaches 1.2 seconds of travel. At 20 m/s it is 24 m long; a hit closer than
             // 16.7 m (speed / 1.2) triggers WayOne with the handbrake, and 16.7 to 24 m triggers
-            // wayTwo.
+            // WayTwo.
             if (Physics.Raycast(new Ray(rayPoints[i].transform.position, transform.forward), out hit, _vt * 1.2f, maskEludeBarrier))
             {
                 colBarrier = hit.collider;
@@ -323,7 +323,7 @@ public class EnemyAI : MonoBehaviour
                 if (dis < _vt / 1.2f)
                     StartCoroutine(WayOne(Random.Range(0.5f, 0.8f)));
                 else if (dis < _vt * 1.2f)
-                    StartCoroutine(wayTwo(Random.Range(0.5f, 0.8f)));
+                    StartCoroutine(WayTwo(Random.Range(0.5f, 0.8f)));
             }
             else if (colBarrier.CompareTag("Wall"))
             {
@@ -353,7 +353,7 @@ public class EnemyAI : MonoBehaviour
                     if (dis < _vt / 1.2f)
                         StartCoroutine(WayOne(Random.Range(0.5f, 0.8f)));
                     else if (dis < _vt * 1.2f)
-                        StartCoroutine(wayTwo(Random.Range(0.5f, 0.8f)));
+                        StartCoroutine(WayTwo(Random.Range(0.5f, 0.8f)));
                 }
                 else
                 {
@@ -387,7 +387,7 @@ public class EnemyAI : MonoBehaviour
         handbrake = 0;
     }
 
-    private IEnumerator wayTwo(float timer)
+    private IEnumerator WayTwo(float timer)
     {
         v = -1f;
         h = Random.Range(0, 2) == 0 ? -1 : 1;
@@ -482,7 +482,7 @@ public class EnemyAI : MonoBehaviour
                 {
                     isTurn = false;
                     target = null;
-                    isClossOil = true;
+                    isCloseOil = true;
                     isAddOil = false;
                     return;
                 }
@@ -499,7 +499,7 @@ public class EnemyAI : MonoBehaviour
         if (target == null)
             return;
 
-        isClossOil = false;
+        isCloseOil = false;
         isAddOil = true;
 
         if (target != null)
@@ -516,7 +516,7 @@ public class EnemyAI : MonoBehaviour
     private void TurnPlayer()
     {
 
-        isClossOil = false;
+        isCloseOil = false;
         isAddOil = true;
 
         ///Rotate with the target
@@ -592,7 +592,7 @@ public class EnemyAI : MonoBehaviour
         }
         else
         {
-            if (isClossOil || handbrake > 0.1f)
+            if (isCloseOil || handbrake > 0.1f)
             {
                 for (int i = 0; i < addOilParticles.Length; i++)
                 {

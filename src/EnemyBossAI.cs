@@ -69,7 +69,7 @@ public class EnemyBossAI : MonoBehaviour
     private float h, v = 1f;//赋值方向
     private float handbrake;//手刹
     private bool isAddOil;//是否喷油
-    private bool isClossOil;//是否关闭火焰
+    private bool isCloseOil;//是否关闭火焰
     private bool isCheckAI = true;//启动AI控制
     private float aiIntervalTimer;//AI间隔时间计时器
     private float dis;
@@ -491,7 +491,7 @@ public class EnemyBossAI : MonoBehaviour
                 m_Rigidbody.velocity += Time.deltaTime * 80f / 3 * transform.forward;
             }
         }
-        else if (isClossOil || handbrake > 0.1f)
+        else if (isCloseOil || handbrake > 0.1f)
         {
             for (int i = 0; i < addOilParticles.Length; i++)
             {
@@ -639,7 +639,7 @@ public class EnemyBossAI : MonoBehaviour
                 }
                 else if (dis < currentSpeed * 1.2f)
                 {
-                    StartCoroutine(wayTwo(Random.Range(0.5f, 0.8f)));
+                    StartCoroutine(WayTwo(Random.Range(0.5f, 0.8f)));
                 }
             }
             //如果是墙
@@ -669,7 +669,7 @@ public class EnemyBossAI : MonoBehaviour
                     }
                     else if (dis < currentSpeed * 1.2f)
                     {
-                        StartCoroutine(wayTwo(Random.Range(0.5f, 0.8f)));
+                        StartCoroutine(WayTwo(Random.Range(0.5f, 0.8f)));
                     }
                 }
                 else
@@ -781,7 +781,7 @@ public class EnemyBossAI : MonoBehaviour
                     // m is dropped in the same call. Dropping the target also stops boost.
                     isTurn = false;
                     target = null;
-                    isClossOil = true;
+                    isCloseOil = true;
                     isAddOil = false;
                 }
                 else//开启转弯
@@ -799,7 +799,7 @@ public class EnemyBossAI : MonoBehaviour
     {
         //无目标退出
         if (!target) return;
-        isClossOil = false;
+        isCloseOil = false;
         isAddOil = true;
 
         if (target != null)//自动转身
@@ -818,7 +818,7 @@ public class EnemyBossAI : MonoBehaviour
 
     private void TurnPlayer()
     {
-        isClossOil = false;
+        isCloseOil = false;
         isAddOil = true;
         // player must be assigned before EnemyAIWay becomes non-zero.
         Vector3 targetDir = Vector3.RotateTowards(transform.forward, player.position - transform.position, Time.deltaTime, 0);
@@ -856,7 +856,7 @@ public class EnemyBossAI : MonoBehaviour
     /// </summary>
     /// <param name="timer"></param>
     /// <returns></returns>
-    IEnumerator wayTwo(float timer)
+    IEnumerator WayTwo(float timer)
     {
         v = -1;//后退
         h = Random.Range(0, 2) == 0 ? -1 : 1;

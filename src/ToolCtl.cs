@@ -56,10 +56,10 @@ public class ToolCtl : MonoSingleton<ToolCtl>
             // Scaling by 20 before adding Vector3.up keeps the push almost horizontal with a
             // slight lift. Normalizing again keeps the force size set only by 3000 * speed.
             dir = dir.normalized *20+ Vector3.up;
-            var dirNomalized = dir.normalized;
+            var dirNormalized = dir.normalized;
             if (otherRig.name!= "boss")
             {
-                otherRig.AddForce(dirNomalized * 3000*colliderSpeedA);
+                otherRig.AddForce(dirNormalized * 3000*colliderSpeedA);
             }
                     
                     
