@@ -37,7 +37,6 @@ public class CarUseControl : MonoBehaviour {
                     havingWeapon = i;
                     break;
                 }
-                havingWeapon = -1;
             }
             for (int i = 0; i < weaponsCount; i++)
             {
